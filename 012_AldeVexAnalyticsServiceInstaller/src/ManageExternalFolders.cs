@@ -193,7 +193,7 @@ namespace AldeVex.AnalyticsService.Installer.CustomActions
                     {
                         // The last path segment names the subfolder in the destination, e.g.
                         // "C:\pkg\strings\en" yields "en".
-                        string[] fileParts = directory.Split('\\');
+                        string[] fileParts = directory.Split(Path.DirectorySeparatorChar);
                         string fileNm = fileParts[fileParts.Length - 1];
                         string target = Path.Combine(destWSFolder, fileNm);
                         CopyDirectory(directory, target);

@@ -357,7 +357,7 @@ namespace BriteTro.SystemLauncher
         private string CheckTargetUpdateFiles()
         {
             bool bFound = false;
-            string strPath = @"C:\HyDRATemp";
+            string strPath = strRootPath + @"\HyDRATemp";
 
             if (Directory.Exists(strPath))
             {

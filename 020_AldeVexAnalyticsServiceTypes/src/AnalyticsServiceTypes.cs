@@ -252,12 +252,12 @@ namespace AldeVex.AnalyticsService.Types
 			set
 			{
 				DateTime result;
-				// AssumeUniversal without AdjustToUniversal yields a local-kind DateTime, so the
-				// getter's literal 'Z' is written after a local clock time, not a UTC one.
+				// AdjustToUniversal keeps the parsed time in UTC, so the getter's literal 'Z' is
+				// written after the same UTC clock time that was read.
 				DateTime.TryParseExact(value,
 					"yyyy-MM-dd'T'HH:mm:ss.fff'Z'",
 					CultureInfo.InvariantCulture,
-					DateTimeStyles.AssumeUniversal,
+					DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal,
 					out result);
 				// TryParseExact sets result to DateTime.MinValue when parsing fails, so a
 				// malformed or empty string stores MinValue rather than null, and the getter then

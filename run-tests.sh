@@ -1,0 +1,63 @@
+#!/usr/bin/env bash
+# Builds the suite into out/ and runs its tests under Mono, with Xvfb and MariaDB up.
+#   bash run-tests.sh            install what is missing, build, start services, run the tests
+#   bash run-tests.sh services   only start Xvfb and MariaDB (database avm600system loaded from db/)
+set -u
+cd "$(dirname "$0")"
+ROOT=$(pwd)
+DB_PASSWORD=YOUR_DB_PASSWORD
+export MONO_IOMAP=all
+
+install_missing() {
+  local need=()
+  command -v mono >/dev/null || need+=(mono-complete)
+  command -v Xvfb >/dev/null || need+=(xvfb)
+  command -v mariadbd >/dev/null || need+=(mariadb-server)
+  command -v xwininfo >/dev/null || need+=(x11-utils)
+  [ -f /usr/lib/x86_64-linux-gnu/odbc/libmaodbc.so ] || need+=(unixodbc odbc-mariadb)
+  if [ ${#need[@]} -gt 0 ]; then
+    apt-get update -qq && DEBIAN_FRONTEND=noninteractive apt-get install -y -qq "${need[@]}" >/dev/null || exit 1
+  fi
+}
+
+start_xvfb() {
+  if [ -z "${DISPLAY:-}" ]; then
+    export DISPLAY=:99
+    xdpyinfo -display :99 >/dev/null 2>&1 || { Xvfb :99 -screen 0 1920x1080x24 >/dev/null 2>&1 & sleep 1; }
+  fi
+}
+
+start_mariadb() {
+  local data=/tmp/avm600-mariadb cnf=/tmp/avm600-mariadb.cnf
+  if ! mariadb-admin -h127.0.0.1 -uroot -p"$DB_PASSWORD" ping >/dev/null 2>&1; then
+    printf '[mysqld]\ndatadir=%s\nsocket=%s.sock\nport=3306\nbind-address=127.0.0.1\nlower_case_table_names=1\nuser=root\n' "$data" "$data" > "$cnf"
+    [ -d "$data/mysql" ] || mariadb-install-db --defaults-file="$cnf" >/dev/null 2>&1
+    mariadbd --defaults-file="$cnf" >/tmp/avm600-mariadb.log 2>&1 &
+    for _ in $(seq 60); do mariadb-admin --socket="$data.sock" -uroot ping >/dev/null 2>&1 && break; sleep 1; done
+    mariadb --socket="$data.sock" -uroot -e "ALTER USER root@localhost IDENTIFIED BY '$DB_PASSWORD'; CREATE USER IF NOT EXISTS root@'127.0.0.1' IDENTIFIED BY '$DB_PASSWORD'; GRANT ALL ON *.* TO root@'127.0.0.1' WITH GRANT OPTION;" 2>/dev/null
+  fi
+  if [ -f db/avm600system.sql ]; then
+    mariadb -h127.0.0.1 -uroot -p"$DB_PASSWORD" -e "DROP DATABASE IF EXISTS avm600system; CREATE DATABASE avm600system;" &&
+      mariadb -h127.0.0.1 -uroot -p"$DB_PASSWORD" avm600system < db/avm600system.sql || exit 1
+  fi
+}
+
+install_missing
+start_xvfb
+start_mariadb
+[ "${1:-}" = services ] && exit 0
+
+dotnet build AVM600Suite.slnx -nologo -v q -clp:ErrorsOnly || { echo "build failed"; exit 1; }
+dotnet build tests/Tests.csproj -nologo -v q -clp:ErrorsOnly || { echo "test build failed"; exit 1; }
+
+mono tests/bin/runner/xunit.console.exe tests/bin/Tests.dll -noshadow -xml /tmp/avm600-tests.xml | tee /tmp/avm600-tests.log
+python3 - <<'PY'
+import sys, xml.etree.ElementTree as ET
+try:
+    a = ET.parse('/tmp/avm600-tests.xml').getroot().find('assembly')
+    total, failed, skipped = int(a.get('total')), int(a.get('failed')) + int(a.get('errors', 0)), int(a.get('skipped'))
+except Exception:
+    total, failed, skipped = 1, 1, 0
+print(f"{total - failed - skipped} passed, {failed} failed" + (f", {skipped} skipped" if skipped else ""))
+sys.exit(1 if failed or total == 0 else 0)
+PY
