@@ -89,8 +89,8 @@ namespace Tests.Launcher
 
         public void Dispose()
         {
-            if (launcher != null && !launcher.HasExited) launcher.Kill();
-            foreach (var p in Process.GetProcessesByName(target)) p.Kill();
+            if (launcher != null && !launcher.HasExited) { launcher.Kill(); launcher.WaitForExit(); }
+            foreach (var p in Process.GetProcessesByName(target)) { p.Kill(); p.WaitForExit(); }
             Directory.Delete(top, true);
         }
     }
