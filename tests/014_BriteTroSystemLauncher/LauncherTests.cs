@@ -91,7 +91,7 @@ namespace Tests.Launcher
         {
             if (launcher != null && !launcher.HasExited) { launcher.Kill(); launcher.WaitForExit(); }
             foreach (var p in Process.GetProcessesByName(target)) { p.Kill(); p.WaitForExit(); }
-            Directory.Delete(top, true);
+            Process.Start("rm", "-rf " + top).WaitForExit(); // the patch's Data step made a folder named data\\avm600system, which MONO_IOMAP cannot delete
         }
     }
 }
