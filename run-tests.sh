@@ -14,6 +14,7 @@ install_missing() {
   command -v Xvfb >/dev/null || need+=(xvfb)
   command -v mariadbd >/dev/null || need+=(mariadb-server)
   command -v xwininfo >/dev/null || need+=(x11-utils)
+  command -v socat >/dev/null || need+=(socat)
   [ -f /usr/lib/x86_64-linux-gnu/odbc/libmaodbc.so ] || need+=(unixodbc odbc-mariadb)
   if [ ${#need[@]} -gt 0 ]; then
     apt-get update -qq && DEBIAN_FRONTEND=noninteractive apt-get install -y -qq "${need[@]}" >/dev/null || exit 1
@@ -30,14 +31,14 @@ start_xvfb() {
 start_mariadb() {
   local data=/tmp/avm600-mariadb cnf=/tmp/avm600-mariadb.cnf
   if ! mariadb-admin -h127.0.0.1 -uroot -p"$DB_PASSWORD" ping >/dev/null 2>&1; then
-    printf '[mysqld]\ndatadir=%s\nsocket=%s.sock\nport=3306\nbind-address=127.0.0.1\nlower_case_table_names=1\nuser=root\n' "$data" "$data" > "$cnf"
+    printf '[mysqld]\ndatadir=%s\nsocket=%s.sock\nport=3306\nbind-address=127.0.0.1\nlower_case_table_names=1\nmyisam_recover_options=DEFAULT\nuser=root\n' "$data" "$data" > "$cnf"
     [ -d "$data/mysql" ] || mariadb-install-db --defaults-file="$cnf" >/dev/null 2>&1
     mariadbd --defaults-file="$cnf" >/tmp/avm600-mariadb.log 2>&1 &
     for _ in $(seq 60); do mariadb-admin --socket="$data.sock" -uroot ping >/dev/null 2>&1 && break; sleep 1; done
     mariadb --socket="$data.sock" -uroot -e "ALTER USER root@localhost IDENTIFIED BY '$DB_PASSWORD'; CREATE USER IF NOT EXISTS root@'127.0.0.1' IDENTIFIED BY '$DB_PASSWORD'; GRANT ALL ON *.* TO root@'127.0.0.1' WITH GRANT OPTION;" 2>/dev/null
   fi
   if [ -f db/avm600system.sql ]; then
-    mariadb -h127.0.0.1 -uroot -p"$DB_PASSWORD" -e "DROP DATABASE IF EXISTS avm600system; CREATE DATABASE avm600system;" &&
+    mariadb -h127.0.0.1 -uroot -p"$DB_PASSWORD" -e "DROP DATABASE IF EXISTS avm600system_backup; DROP DATABASE IF EXISTS avm600system; CREATE DATABASE avm600system;" &&
       mariadb -h127.0.0.1 -uroot -p"$DB_PASSWORD" avm600system < db/avm600system.sql || exit 1
   fi
 }

@@ -79,7 +79,7 @@ namespace AVM600
             }
             ListViewItem ui = (ListViewItem)obj;
             RS232Command_ControlDoor command = new RS232Command_ControlDoor(false);
-            command.DoorAction = RS232Command_ControlDoor.Action.Close;
+            command.DoorAction = RS232Command_ControlDoor.Action.Open;
             command.Device = (RFID_Device)ui.Content;
             // Nothing here catches exceptions from Invoke.
             RS232Invoker.Invoke(command,false);

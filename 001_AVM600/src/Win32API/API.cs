@@ -2,6 +2,8 @@ using System.Text;
 using System.Data.Sql;
 using System;
 using System.Runtime.InteropServices;
+using System.Collections.Generic;
+using System.IO;
 namespace Win32API
 {
     /// <summary>
@@ -14,14 +16,48 @@ namespace Win32API
         [DllImport("user32.dll", EntryPoint = "FindWindow")]
         public static extern IntPtr FindWindow(string lpClassName, string lpWindowName);
 
-        [DllImport("kernel32")]
-        public static extern long WritePrivateProfileString(string section, string key, string val, string filePath);
+        /// <summary>
+        /// kernel32's INI calls written in managed code (Mono has no kernel32): sets key=val in
+        /// [section], adding the key or the section when missing.
+        /// </summary>
+        public static long WritePrivateProfileString(string section, string key, string val, string filePath)
+        {
+            List<string> lines = File.Exists(filePath) ? new List<string>(File.ReadAllLines(filePath)) : new List<string>();
+            int i = lines.IndexOf("[" + section + "]") + 1;
+            if (i == 0)
+            {
+                lines.Add("[" + section + "]");
+                i = lines.Count;
+            }
+            while (i < lines.Count && !lines[i].StartsWith("[") && !lines[i].StartsWith(key + "="))
+                i++;
+            if (i < lines.Count && lines[i].StartsWith(key + "="))
+                lines[i] = key + "=" + val;
+            else
+                lines.Insert(i, key + "=" + val);
+            File.WriteAllLines(filePath, lines.ToArray());
+            return 1;
+        }
         /// <summary>
         /// size is the capacity of retVal in characters; the return value is the number of
         /// characters copied, without the terminating null.
         /// </summary>
-        [DllImport("kernel32")]
-        public static extern int GetPrivateProfileString(string section, string key, string def, StringBuilder retVal, int size, string filePath);
+        public static int GetPrivateProfileString(string section, string key, string def, StringBuilder retVal, int size, string filePath)
+        {
+            string value = def;
+            string[] lines = File.Exists(filePath) ? File.ReadAllLines(filePath) : new string[0];
+            for (int i = Array.IndexOf(lines, "[" + section + "]") + 1; i > 0 && i < lines.Length && !lines[i].StartsWith("["); i++)
+            {
+                if (lines[i].StartsWith(key + "="))
+                {
+                    value = lines[i].Substring(key.Length + 1);
+                    break;
+                }
+            }
+            retVal.Length = 0;
+            retVal.Append(value);
+            return value.Length;
+        }
 
         /// <summary>
         /// Values are the Win32 nCmdShow constants passed straight to ShowWindow, so they must not

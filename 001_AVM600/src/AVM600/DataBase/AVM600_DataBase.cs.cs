@@ -42,7 +42,7 @@ namespace AVM600.DataBase
                                "where device_info =@device_info";
 
                 MySqlCommand cmd = new MySqlCommand(query, m_DB);
-                cmd.Parameters.Add("@device_info", "RFID");
+                cmd.Parameters.AddWithValue("@device_info", "RFID");
                 MySqlDataReader reader;
                 reader = cmd.ExecuteReader();
                 while (reader.Read())
@@ -240,8 +240,8 @@ namespace AVM600.DataBase
 
                 String rs = "delete from AvRFIDTag where AVMID=@AVMID and UserId=@UserID";
                 MySqlCommand cmd = new MySqlCommand(rs, m_DB);
-                cmd.Parameters.Add("@AVMID", avmid);
-                cmd.Parameters.Add("@UserID", userid);
+                cmd.Parameters.AddWithValue("@AVMID", avmid);
+                cmd.Parameters.AddWithValue("@UserID", userid);
                 cmd.ExecuteNonQuery();
                 b_success = true;
             }
@@ -276,20 +276,20 @@ namespace AVM600.DataBase
                     "(@UserID, @AVMID, @MonAuthorityStr, @TuesAuthorityStr, @WedAuthorityStr, @ThurAuthorityStr, @FriAuthorityStr, @SatAuthorityStr, @SunAuthorityStr, @IsIronDoor, @IsLight1, @IsLight2, @Password, @Situation1To24)";
                 MySqlCommand cmd = new MySqlCommand(sql, m_DB);
                 ///防止Sitiation沒有正確儲存,所以在寫入的時候自動覆蓋原有的.....
-                cmd.Parameters.Add("@UserID", RFIDTag.UserID);
-                cmd.Parameters.Add("@AVMID", RFIDTag.AVMID);
-                cmd.Parameters.Add("@MonAuthorityStr", RFIDTag.MonAuthorityStr);
-                cmd.Parameters.Add("@TuesAuthorityStr", RFIDTag.TuesAuthorityStr);
-                cmd.Parameters.Add("@WedAuthorityStr", RFIDTag.WedAuthorityStr);
-                cmd.Parameters.Add("@ThurAuthorityStr", RFIDTag.ThurAuthorityStr);
-                cmd.Parameters.Add("@FriAuthorityStr", RFIDTag.FriAuthorityStr);
-                cmd.Parameters.Add("@SatAuthorityStr", RFIDTag.SatAuthorityStr);
-                cmd.Parameters.Add("@SunAuthorityStr", RFIDTag.SunAuthorityStr);
-                cmd.Parameters.Add("@Situation1To24", "000000000");
-                cmd.Parameters.Add("@IsIronDoor", RFIDTag.IsIronDoor);
-                cmd.Parameters.Add("@IsLight1", RFIDTag.IsLight1);
-                cmd.Parameters.Add("@IsLight2", RFIDTag.IsLight2);
-                cmd.Parameters.Add("@Password", RFIDTag.Password);
+                cmd.Parameters.AddWithValue("@UserID", RFIDTag.UserID);
+                cmd.Parameters.AddWithValue("@AVMID", RFIDTag.AVMID);
+                cmd.Parameters.AddWithValue("@MonAuthorityStr", RFIDTag.MonAuthorityStr);
+                cmd.Parameters.AddWithValue("@TuesAuthorityStr", RFIDTag.TuesAuthorityStr);
+                cmd.Parameters.AddWithValue("@WedAuthorityStr", RFIDTag.WedAuthorityStr);
+                cmd.Parameters.AddWithValue("@ThurAuthorityStr", RFIDTag.ThurAuthorityStr);
+                cmd.Parameters.AddWithValue("@FriAuthorityStr", RFIDTag.FriAuthorityStr);
+                cmd.Parameters.AddWithValue("@SatAuthorityStr", RFIDTag.SatAuthorityStr);
+                cmd.Parameters.AddWithValue("@SunAuthorityStr", RFIDTag.SunAuthorityStr);
+                cmd.Parameters.AddWithValue("@Situation1To24", "000000000");
+                cmd.Parameters.AddWithValue("@IsIronDoor", RFIDTag.IsIronDoor);
+                cmd.Parameters.AddWithValue("@IsLight1", RFIDTag.IsLight1);
+                cmd.Parameters.AddWithValue("@IsLight2", RFIDTag.IsLight2);
+                cmd.Parameters.AddWithValue("@Password", RFIDTag.Password);
 
 
                 cmd.ExecuteNonQuery();
@@ -327,15 +327,15 @@ namespace AVM600.DataBase
                           "values" +
                         "(@UserID, @RecordTime, @AVM600ID, @Address, @ComputerTime, @UserName, @UserNumber, @AVM600Type, @PassStatus)";
                 MySqlCommand cmd = new MySqlCommand(sql, m_DB);
-                cmd.Parameters.Add("@UserID", AVM600Record.UserID);
-                cmd.Parameters.Add("@RecordTime", AVM600Record.RecordTime);
-                cmd.Parameters.Add("@AVM600ID", AVM600Record.AVM600ID);
-                cmd.Parameters.Add("@Address", AVM600Record.Address);
-                cmd.Parameters.Add("@ComputerTime", AVM600Record.ComputerTime);
-                cmd.Parameters.Add("@UserName", AVM600Record.UserName);
-                cmd.Parameters.Add("@UserNumber", AVM600Record.UserNumber);
-                cmd.Parameters.Add("@AVM600Type", AVM600Record.Type.ToString());
-                cmd.Parameters.Add("@PassStatus", AVM600Record.PassStatus);
+                cmd.Parameters.AddWithValue("@UserID", AVM600Record.UserID);
+                cmd.Parameters.AddWithValue("@RecordTime", AVM600Record.RecordTime);
+                cmd.Parameters.AddWithValue("@AVM600ID", AVM600Record.AVM600ID);
+                cmd.Parameters.AddWithValue("@Address", AVM600Record.Address);
+                cmd.Parameters.AddWithValue("@ComputerTime", AVM600Record.ComputerTime);
+                cmd.Parameters.AddWithValue("@UserName", AVM600Record.UserName);
+                cmd.Parameters.AddWithValue("@UserNumber", AVM600Record.UserNumber);
+                cmd.Parameters.AddWithValue("@AVM600Type", AVM600Record.Type.ToString());
+                cmd.Parameters.AddWithValue("@PassStatus", AVM600Record.PassStatus);
                 cmd.ExecuteNonQuery();
                 b_success = true;
 
@@ -367,7 +367,7 @@ namespace AVM600.DataBase
                 String query = "select * from privilege_device " +
                    " where device_path =@device_path";
                 MySqlCommand cmd = new MySqlCommand(query, m_DB);
-                cmd.Parameters.Add("@device_path", AVM600Record.AVM600ID + "_" + AVM600Record.Address);
+                cmd.Parameters.AddWithValue("@device_path", AVM600Record.AVM600ID + "_" + AVM600Record.Address);
                 MySqlDataReader reader;
                 reader = cmd.ExecuteReader();
                 if (reader.Read())
@@ -377,7 +377,7 @@ namespace AVM600.DataBase
                     String query_1 = "select * from privilege_device_relationship " +
                       " where device_id_grouper =@device_id_grouper";
                     MySqlCommand cmd_1 = new MySqlCommand(query_1, m_DB);
-                    cmd_1.Parameters.Add("@device_id_grouper", id);
+                    cmd_1.Parameters.AddWithValue("@device_id_grouper", id);
                     MySqlDataReader reader_1;
                     reader_1 = cmd_1.ExecuteReader();
                     List<string> dmlist = new List<string>();
@@ -395,7 +395,7 @@ namespace AVM600.DataBase
                     String query_id = "select * from avavm600record " +
                             " where ComputerTime =@ComputerTime";
                     MySqlCommand cmd_id = new MySqlCommand(query_id, m_DB);
-                    cmd_id.Parameters.Add("@ComputerTime", AVM600Record.ComputerTime);
+                    cmd_id.Parameters.AddWithValue("@ComputerTime", AVM600Record.ComputerTime);
                     MySqlDataReader reader_id;
                     reader_id = cmd_id.ExecuteReader();
                     if (reader_id.Read())
@@ -410,17 +410,17 @@ namespace AVM600.DataBase
                     foreach (string str in dmlist)
                     {
                         MySqlCommand cmd_CMS = new MySqlCommand(CMS_sql, m_DB);
-                        cmd_CMS.Parameters.Add("@device_id", str);
-                        cmd_CMS.Parameters.Add("@rule_id", " ");
-                        cmd_CMS.Parameters.Add("@trigger_time", AVM600Record.ComputerTime);
-                        cmd_CMS.Parameters.Add("@trigger_name", "AVX960");
-                        cmd_CMS.Parameters.Add("@trigger_action", "Card Reader");
-                        cmd_CMS.Parameters.Add("@is_event", "1");
-                        cmd_CMS.Parameters.Add("@is_motion", "0");
-                        cmd_CMS.Parameters.Add("@trigger_from", "MELBETRA");
-                        cmd_CMS.Parameters.Add("@source_content", "<cardData><data user_id=\"" + AVM600Record.UserNumber
+                        cmd_CMS.Parameters.AddWithValue("@device_id", str);
+                        cmd_CMS.Parameters.AddWithValue("@rule_id", " ");
+                        cmd_CMS.Parameters.AddWithValue("@trigger_time", AVM600Record.ComputerTime);
+                        cmd_CMS.Parameters.AddWithValue("@trigger_name", "AVX960");
+                        cmd_CMS.Parameters.AddWithValue("@trigger_action", "Card Reader");
+                        cmd_CMS.Parameters.AddWithValue("@is_event", "1");
+                        cmd_CMS.Parameters.AddWithValue("@is_motion", "0");
+                        cmd_CMS.Parameters.AddWithValue("@trigger_from", "MELBETRA");
+                        cmd_CMS.Parameters.AddWithValue("@source_content", "<cardData><data user_id=\"" + AVM600Record.UserNumber
                             + "\" user_name=\"" + AVM600Record.UserName + "\" card_id=\"" + AVM600Record.UserID + "\" user_icon_path=\"" + iconpath + "\" avm_rec_id=\"" + recid.ToString() + "\"  /></cardData>");
-                        cmd_CMS.Parameters.Add("@is_used", "0");
+                        cmd_CMS.Parameters.AddWithValue("@is_used", "0");
                         cmd_CMS.ExecuteNonQuery();
                     }
 
@@ -458,8 +458,8 @@ namespace AVM600.DataBase
                 String query = "select * from avuserinfo" +
                            " where id=@ID";
                 MySqlCommand cmd = new MySqlCommand(query, m_DB);
-                cmd.Parameters.Add("@ID", id);
-                cmd.Parameters.Add("@PicPath", id);
+                cmd.Parameters.AddWithValue("@ID", id);
+                cmd.Parameters.AddWithValue("@PicPath", id);
                 MySqlDataReader reader;
                 reader = cmd.ExecuteReader();
                 if (reader.Read())
@@ -505,9 +505,9 @@ namespace AVM600.DataBase
                           "values" +
                         "(@CardID, @SysDT, @Action)";
                 MySqlCommand cmd = new MySqlCommand(sql, m_DB);
-                cmd.Parameters.Add("@CardID", cardid);
-                cmd.Parameters.Add("@SysDT", sysdt);
-                cmd.Parameters.Add("@Action", action);
+                cmd.Parameters.AddWithValue("@CardID", cardid);
+                cmd.Parameters.AddWithValue("@SysDT", sysdt);
+                cmd.Parameters.AddWithValue("@Action", action);
 
                 cmd.ExecuteNonQuery();
                 b_success = true;
@@ -569,7 +569,7 @@ namespace AVM600.DataBase
                     query = "select * from privilege_device " +
                             " where device_id=@device_id";
                     MySqlCommand cmdName = new MySqlCommand(query, m_DB);
-                    cmdName.Parameters.Add("@device_id", deviceID[i]);
+                    cmdName.Parameters.AddWithValue("@device_id", deviceID[i]);
 
                     MySqlDataReader readerName = cmdName.ExecuteReader();
 
@@ -627,7 +627,7 @@ namespace AVM600.DataBase
                     query = "select * from privilege_device_relationship " +
                         " where device_id_member=@device_id_member";
                     MySqlCommand cmd_device = new MySqlCommand(query, m_DB);
-                    cmd_device.Parameters.Add("@device_id_member", list[i].DeviceID);
+                    cmd_device.Parameters.AddWithValue("@device_id_member", list[i].DeviceID);
                     MySqlDataReader reader_device = cmd_device.ExecuteReader();
                     while (reader_device.Read())
                     {
@@ -733,8 +733,8 @@ namespace AVM600.DataBase
                 m_DB.Open();
                 String query = "update avm600system.privilege_device set device_status=?device_status where device_path=?device_path ";
                 MySqlCommand cmd = new MySqlCommand(query, m_DB);
-                cmd.Parameters.Add("?device_status", status);
-                cmd.Parameters.Add("?device_path", device.Address);
+                cmd.Parameters.AddWithValue("?device_status", status);
+                cmd.Parameters.AddWithValue("?device_path", device.Address);
                 cmd.ExecuteNonQuery();
 
 
@@ -772,8 +772,8 @@ namespace AVM600.DataBase
                 {
                     String query = "update avm600system.privilege_device set device_status=?device_status where device_path=?device_path ";
                     MySqlCommand cmd = new MySqlCommand(query, m_DB);
-                    cmd.Parameters.Add("?device_status", status);
-                    cmd.Parameters.Add("?device_path", d.Address);
+                    cmd.Parameters.AddWithValue("?device_status", status);
+                    cmd.Parameters.AddWithValue("?device_path", d.Address);
                     cmd.ExecuteNonQuery();
 
                 }
@@ -859,8 +859,8 @@ namespace AVM600.DataBase
                 
                 String query = "update avm600system.privilege_device set device_name=?device_name where device_path=?device_path ";
                 MySqlCommand cmd = new MySqlCommand(query, m_DB);
-                cmd.Parameters.Add("?device_name", name);
-                cmd.Parameters.Add("?device_path", address);
+                cmd.Parameters.AddWithValue("?device_name", name);
+                cmd.Parameters.AddWithValue("?device_path", address);
                 cmd.ExecuteNonQuery();
 
             }

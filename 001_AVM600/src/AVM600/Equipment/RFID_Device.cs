@@ -18,7 +18,7 @@ namespace AVM600.Equipment
         /// </summary>
         public static AvAVM600Record GetRecoder(List<byte> data)
         {
-            string userid = data[0].ToString("X") + data[1].ToString("X") + data[2].ToString("X") + data[3].ToString("X");
+            string userid = data[0].ToString("X2") + data[1].ToString("X2") + data[2].ToString("X2") + data[3].ToString("X2");
             // The hex string is read as one number and written as ten decimal digits. For example,
             // bytes 12 34 56 78 give "12345678" hex, which is 305419896, shown as "0305419896".
             userid = Convert.ToInt32(userid, 16).ToString("0000000000");
@@ -41,13 +41,13 @@ namespace AVM600.Equipment
             AvAVM600Record record = new AvAVM600Record();
             record.UserID = userid;
             record.RecordTime = time;
-            record.PassStatus = areaid;
+            record.PassStatus = passstatus;
 
             return record;
         }
         public static string GetIDFromAVM600(List<byte> data)
         {
-            string userid = data[0].ToString("X") + data[1].ToString("X") + data[2].ToString("X") + data[3].ToString("X");
+            string userid = data[0].ToString("X2") + data[1].ToString("X2") + data[2].ToString("X2") + data[3].ToString("X2");
             userid = Convert.ToInt32(userid, 16).ToString("0000000000");
             return userid;
         }

@@ -137,7 +137,7 @@ namespace AVM600.RS232.Intance
                     }
                     catch (Exception er)
                     {
-                        MessageBox.Show(er.Message);
+                        ShowMessage(er.Message);
                         retry++;
                     }
                 }
@@ -155,11 +155,21 @@ namespace AVM600.RS232.Intance
                 catch (Exception rr)
                 {
                     ErrorLog.WriteErrorLog("Invoke_Excute", rr);
-                    MessageBox.Show(rr.Message);
+                    ShowMessage(rr.Message);
                 }
             }
 
             return ret;
+        }
+
+        /// <summary>
+        /// Kept out of Invoke_Excute so that the commands run where WPF is absent (Mono) until a
+        /// message is shown.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static void ShowMessage(string message)
+        {
+            MessageBox.Show(message);
         }
 
         public bool RequestEnd()
