@@ -1,6 +1,7 @@
 // The suite's MySQL access, created by 005, 008, 016 and 022 with new MySQL_DataAccess(). Callers pass
 // whole SQL strings; each call opens its own pooled connection, so the recorder threads can share one
-// instance. Errors come back as MySqlException, which the callers catch.
+// instance. Errors come back as MySqlException, which the callers catch. SQL written for this suite passes
+// its values after the statement, which names them @p0, @p1, ...
 using System.Collections.Generic;
 using System.Data;
 using MySql.Data.MySqlClient;
@@ -18,11 +19,11 @@ namespace MELBETRA.NVRSystem.DataAccessLibrary
         /// <summary>
         /// Runs a query, or a statement that returns rows such as CHECK TABLE; one DataTable per result.
         /// </summary>
-        public DataSet GetInfoData(string strSql)
+        public DataSet GetInfoData(string strSql, params object[] arrValues)
         {
             DataSet ds = new DataSet();
             using (MySqlConnection conn = new MySqlConnection(strConnection))
-            using (MySqlDataAdapter adapter = new MySqlDataAdapter(strSql, conn))
+            using (MySqlDataAdapter adapter = new MySqlDataAdapter(Command(strSql, conn, arrValues)))
                 adapter.Fill(ds);
             return ds;
         }
@@ -30,11 +31,11 @@ namespace MELBETRA.NVRSystem.DataAccessLibrary
         /// <summary>
         /// Runs an INSERT and returns the AUTO_INCREMENT id it made (0 for a statement that made none).
         /// </summary>
-        public int AddInfoData(string strSql)
+        public int AddInfoData(string strSql, params object[] arrValues)
         {
             using (MySqlConnection conn = Open())
             {
-                MySqlCommand cmd = new MySqlCommand(strSql, conn);
+                MySqlCommand cmd = Command(strSql, conn, arrValues);
                 cmd.ExecuteNonQuery();
                 return (int)cmd.LastInsertedId;
             }
@@ -43,11 +44,11 @@ namespace MELBETRA.NVRSystem.DataAccessLibrary
         /// <summary>
         /// Runs UPDATE, DELETE, TRUNCATE, REPAIR... 005 runs patch.sql line by line: a blank line does nothing.
         /// </summary>
-        public void UpdateInfoData(string strSql)
+        public void UpdateInfoData(string strSql, params object[] arrValues)
         {
             if (strSql.Trim().Length == 0) return;
             using (MySqlConnection conn = Open())
-                new MySqlCommand(strSql, conn).ExecuteNonQuery();
+                Command(strSql, conn, arrValues).ExecuteNonQuery();
         }
 
         /// <summary>
@@ -85,6 +86,14 @@ namespace MELBETRA.NVRSystem.DataAccessLibrary
             MySqlConnection conn = new MySqlConnection(strConnection);
             conn.Open();
             return conn;
+        }
+
+        private static MySqlCommand Command(string strSql, MySqlConnection conn, object[] arrValues)
+        {
+            MySqlCommand cmd = new MySqlCommand(strSql, conn);
+            for (int i = 0; i < arrValues.Length; i++)
+                cmd.Parameters.AddWithValue("@p" + i, arrValues[i]);
+            return cmd;
         }
 
         private static void Execute(MySqlConnection conn, string strSql)

@@ -53,7 +53,7 @@ namespace Tests.DataAccess
             try
             {
                 Assert.True(id > 0);
-                da.UpdateInfoData("UPDATE system_log SET log_content='DA test 2' WHERE log_id=" + id);
+                da.UpdateInfoData("UPDATE system_log SET log_content=@p0 WHERE log_id=@p1", "DA test 2", id);
                 DataRow row = da.GetInfoData("SELECT * FROM system_log WHERE log_id=" + id).Tables[0].Rows[0];
                 Assert.Equal("DA test 2", row["log_content"]);
                 Assert.Equal(new DateTime(2024, 1, 2, 3, 4, 5), row["log_time"]);
