@@ -52,7 +52,7 @@ namespace SetupWizard
                 // the full reply text is what gets returned.
                 productid = _textReader.ReadToEnd();
                 // Lines are split on '\n' only, so with CRLF replies each value keeps a trailing
-                // '\r'. This would make an "...=6\r" channel value fail TryParse.
+                // '\r', which is cut off the text values below (TryParse allows it).
                 string[] lines = productid.Split('\n');
 
                 foreach (var l in lines)
@@ -61,12 +61,12 @@ namespace SetupWizard
                     // overwrites an earlier one.
                     if (l.Split('=')[0] == "Product-ID-Minor")
                     {
-                        productid = l.Split('=')[1];
+                        productid = l.Split('=')[1].TrimEnd('\r');
                     }
 
                     if (l.Split('=')[0] == "MAC-Address")
                     {
-                        mac = l.Split('=')[1];
+                        mac = l.Split('=')[1].TrimEnd('\r');
                     }
 
                     if (l.Split('=')[0] == "Video-NbrOfSources")
@@ -191,18 +191,18 @@ namespace SetupWizard
                             if (arg.Length <= 1)
                                 break;
 
-                            id = arg[1];
+                            id = arg[1].TrimEnd('\r');
                             break;
                         }
                     }
 
-                    // The quality part uses the profile id that was read, but the frame rate and
-                    // bitrate keys always name Profile2. An empty id, when no Stream.Profile.Id
+                    // All three keys address the profile id that was read (as 016 does). An
+                    // empty id, when no Stream.Profile.Id
                     // line came back, yields the key
                     // "Media.Profiles.Profile.VideoEncoderConfiguration.Quality".
                     path = "http://" + ip + ":" + port + "/cgi-bin/user/Config.cgi?action=set&Media.Profiles.Profile" + id + ".VideoEncoderConfiguration.Quality=5&" +
-                        "Media.Profiles.Profile2.VideoEncoderConfiguration.RateControl.FrameRateLimit=" + fps.ToString() + "&" +
-                        "Media.Profiles.Profile2.VideoEncoderConfiguration.RateControl.BitrateLimit=200&operate=redirect&nvr_channel="
+                        "Media.Profiles.Profile" + id + ".VideoEncoderConfiguration.RateControl.FrameRateLimit=" + fps.ToString() + "&" +
+                        "Media.Profiles.Profile" + id + ".VideoEncoderConfiguration.RateControl.BitrateLimit=200&operate=redirect&nvr_channel="
                         + channel.ToString() + "&video_source=mobile";
                     _request = (HttpWebRequest)WebRequest.Create(new Uri(path));
                     _request.Credentials = new NetworkCredential(username, password);

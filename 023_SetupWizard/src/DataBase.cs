@@ -586,9 +586,13 @@ namespace SetupWizard
                 cmd.Parameters.AddWithValue("?nvr_id", SqlText(nvr_id));
                 cmd.ExecuteNonQuery();
 
-                // Mapping rows are only appended here. Existing rows for this nvr_id are left
-                // alone, so DeleteLayout clears them when they should be replaced. GetLayout reads
+                // The mapping rows of this nvr_id are replaced (not every caller runs DeleteLayout
+                // first: a single-device delete did not, which doubled the rows). GetLayout reads
                 // the rows back ordered by rowid, which keeps this insert order.
+                sqlstr = "DELETE FROM nvr_camera_mapping WHERE nvr_id = ?nvr_id";
+                cmd = new MySqlCommand(sqlstr, m_DB);
+                cmd.Parameters.AddWithValue("?nvr_id", SqlText(nvr_id));
+                cmd.ExecuteNonQuery();
                 foreach (string str in devicelist)
                 {
                     sqlstr = "INSERT INTO nvr_camera_mapping (nvr_id , device_id)VALUES (?nvr_id, ?device_id);";

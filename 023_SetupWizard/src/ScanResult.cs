@@ -41,9 +41,9 @@ namespace SetupWizard
                 case NotifyCollectionChangedAction.Remove://集合里面删除对象的时候触发该事件
                     ScanResultData oo = (ScanResultData)e.OldItems[0];
                     oo.OnSelected -= new ScanResultData.SeletcedDelegate(oo_OnSelected);
-                    if (this.m_SelectCount > 1)
+                    if (oo.Selected && this.m_SelectCount > 0)
                     {
-                        this.m_SelectCount = this.m_SelectCount = 1;//保证1：1的关系
+                        this.m_SelectCount--;//保证1：1的关系
                     }
                     if (SelectAll==true)
                     {

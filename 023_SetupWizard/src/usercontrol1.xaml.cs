@@ -73,7 +73,7 @@ namespace SetupWizard
                 m_TemplateChangeLayoutcontent = false;
                 m_SearchDevice = new SearchDevice();
                 m_CGI = new CGIFunction();
-                m_DB = new DataBase("server=127.0.0.1;uid=root;pwd=<db-password>;database=AVM600System");
+                m_DB = new DataBase("server=127.0.0.1;uid=root;pwd=YOUR_DB_PASSWORD;database=AVM600System");
                 m_TemplateDeletList = new List<CameraGroup>();
                 m_TemplateScanList = new List<ScanResultData>();
                 m_TemplateGetModelList = new List<CameraGroup>();
