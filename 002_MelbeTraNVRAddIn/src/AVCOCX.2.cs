@@ -6,7 +6,6 @@ using DORSAZA.AddInViews;
 using AxMelbetraMediaControlLib;
 using PostSharp.Aspects;
 
-using MelbeTra.NVR.Logging;
 
 
 namespace MelbeTra.NVR.AddIn

@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 using System.AddIn;
-using MelbeTra.NVR.AOP;
+using MELBETRA.NVR.AOP;
 using AxMelbetraMediaControlLib;
 using DORSAZA.AddInViews;
 using MelbeTra.NVR.AddIn.Util;

@@ -43,7 +43,7 @@ namespace MelbeTra.NVR.AddIn
 
         public int SetMonitor(int uid, int flag)
         {
-            return axAMCCtrl1.get_SetMobilePath(uid, flag);
+            return axAMCCtrl1.get_SetMonitor(uid, flag);
         }
 
         /// <summary>

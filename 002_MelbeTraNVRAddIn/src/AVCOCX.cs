@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using AxMelbetraMediaControlLib;
 using DORSAZA.AddInViews;
 using System.Diagnostics;
-using MelbeTra.NVR.AOP;
+using MELBETRA.NVR.AOP;
 namespace MelbeTra.NVR.AddIn
 {
     public partial class AVCOCX : DORSAZA.AddInViews.IAMCCtrlAddIn
@@ -67,25 +67,27 @@ namespace MelbeTra.NVR.AddIn
                 this.axAMCCtrl1.OnRButtonDown += new AxMelbetraMediaControlLib._IAMCCtrlEvents_OnRButtonDownEventHandler(this.axAMCCtrl1_OnRButtonDown);
                 this.axAMCCtrl1.OnRButtonDblClk += new AxMelbetraMediaControlLib._IAMCCtrlEvents_OnRButtonDblClkEventHandler(this.axAMCCtrl1_OnRButtonDblClk);
                 this.axAMCCtrl1.OnRButtonUp += new AxMelbetraMediaControlLib._IAMCCtrlEvents_OnRButtonUpEventHandler(this.axAMCCtrl1_OnRButtonUp);
+                this.axAMCCtrl1.OnLiveInfo += new AxMelbetraMediaControlLib._IAMCCtrlEvents_OnLiveInfoEventHandler(this.axAMCCtrl1_OnLiveInfo);
+                this.axAMCCtrl1.OnEventInfo += new AxMelbetraMediaControlLib._IAMCCtrlEvents_OnEventInfoEventHandler(this.axAMCCtrl1_OnEventInfo);
             })));
         }
 
         private void axAMCCtrl1_OnRButtonUp(object sender, AxMelbetraMediaControlLib._IAMCCtrlEvents_OnRButtonUpEvent e) {
             // The handler field is read on a pool thread without the lock, so a subscriber removed
             // just before this runs may still be called once.
-            ThreadPool.QueueUserWorkItem((state) => { if (rButtonUpHandler != null) rButtonUpHandler.Invoke(this, new DORSAZA.AddInViews.MouseEventArgs(e.uid)); }, null);
+            ThreadPool.QueueUserWorkItem(new RButtonUpRelay { RButtonUpArgs = e, OwnerControl = this }.RaiseRButtonUp, null);
         }
 
         private void axAMCCtrl1_OnRButtonDblClk(object sender, AxMelbetraMediaControlLib._IAMCCtrlEvents_OnRButtonDblClkEvent e) {
-            ThreadPool.QueueUserWorkItem((state) => { if (rButtonDblClkHandler != null) rButtonDblClkHandler.Invoke(this, new DORSAZA.AddInViews.MouseEventArgs(e.uid)); }, null);
+            ThreadPool.QueueUserWorkItem(new RButtonDblClkRelay { RButtonDblClkArgs = e, OwnerControl = this }.RaiseRButtonDblClk, null);
         }
 
         private void axAMCCtrl1_OnRButtonDown(object sender, AxMelbetraMediaControlLib._IAMCCtrlEvents_OnRButtonDownEvent e) {
-            ThreadPool.QueueUserWorkItem((state) => { if (rButtonDownHandler != null) rButtonDownHandler.Invoke(this, new DORSAZA.AddInViews.MouseEventArgs(e.uid)); }, null);
+            ThreadPool.QueueUserWorkItem(new RButtonDownRelay { RButtonDownArgs = e, OwnerControl = this }.RaiseRButtonDown, null);
         }
 
         private void axAMCCtrl1_OnMouseHover(object sender, AxMelbetraMediaControlLib._IAMCCtrlEvents_OnMouseHoverEvent e) {
-            ThreadPool.QueueUserWorkItem((state) => { if (mouseHoverHandler != null) mouseHoverHandler.Invoke(this, new DORSAZA.AddInViews.MouseEventArgs(e.uid)); }, null);
+            ThreadPool.QueueUserWorkItem(new MouseHoverRelay { MouseHoverArgs = e, OwnerControl = this }.RaiseMouseHover, null);
         }
 
         private void axAMCCtrl1_OnLButtonUp(object sender, AxMelbetraMediaControlLib._IAMCCtrlEvents_OnLButtonUpEvent e) {

@@ -77,7 +77,7 @@ namespace MelbeTra.NVR.AddIn {
         /// <summary>
         /// Event to be raised when a streaming state changes
         /// </summary>
-        public event EventHandler<StreamingStateChangedEventArgs> StreamingStateChanged;
+        public event EventHandler<DORSAZA.AddInViews.StreamingStateChangedEventArgs> StreamingStateChanged;
 
         /// <summary>
         /// Default Constructor.

@@ -290,6 +290,14 @@ namespace MelbeTra.NVR.AddIn
             }), null);
         }
 
+        /// <summary>
+        /// Plays the list at once, without the file check of playback mode.
+        /// </summary>
+        public void Play(String[] mrlList, String[] options)
+        {
+            Play(mrlList, options, true, false);
+        }
+
         private void timerEndCheck_Elapsed(object sender, ElapsedEventArgs e)
         {
 
@@ -371,6 +379,7 @@ namespace MelbeTra.NVR.AddIn
                         log.DebugFormat("UserVLCControl State={0} Check stop command", this.vlcState);
                         ThreadPool.QueueUserWorkItem(new WaitCallback(delegate(object ss)
                         {
+                            if (Environment.OSVersion.Platform != PlatformID.Win32NT) return;
                             log.DebugFormat("HWND={0:X8}", this.Handle.ToInt32());
                             UserVLCControl.WindowEnumDelegate childProc = new UserVLCControl.WindowEnumDelegate(WindowEnumProc);
                             EnumChildWindows(this.Handle, childProc, 0);

@@ -55,6 +55,10 @@ namespace DORSAZA.HostAddInViews
 
         string PlaybackDateTime { get; }
         string ChannelInfo { get; }
+        /// <summary>
+        /// The id last given to SetOCXId.
+        /// </summary>
+        int OcxID { get; }
 
         //Method
         void ReleaseOCX();

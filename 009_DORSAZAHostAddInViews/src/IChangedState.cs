@@ -8,5 +8,9 @@ namespace DORSAZA.HostAddInViews
         string ItemId { get; }
         string Mrl { get; }
         StreamingServerStates State { get; }
+        /// <summary>
+        /// Why the state changed, when the add-in says; otherwise null.
+        /// </summary>
+        string ErrorMessage { get; }
     }
 }

@@ -18,5 +18,10 @@ namespace DORSAZA.HostAddInViews
         /// Channel the mouse event relates to, alongside Button and the X and Y position.
         /// </summary>
         public abstract int nCH { get; }
+
+        /// <summary>
+        /// The same channel as nCH.
+        /// </summary>
+        public int Channel { get { return nCH; } }
     }
 }

@@ -174,6 +174,7 @@ namespace DORSAZA.HostSideAdapters
         public string _IPAddress { get { return _Contract._IPAddress; } set { _Contract._IPAddress = value; } }
         public string PlaybackDateTime { get { return _Contract.PlaybackDateTime; } }
         public string ChannelInfo { get { return _Contract.ChannelInfo; } }
+        public int OcxID { get; private set; }
 
         #endregion
 
@@ -524,6 +525,7 @@ namespace DORSAZA.HostSideAdapters
 
         public int SetOCXId(int ocxUId)
         {
+            OcxID = ocxUId;
             return _Contract.SetOCXId(ocxUId);
         }
 

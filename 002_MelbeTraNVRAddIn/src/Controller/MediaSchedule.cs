@@ -1,5 +1,4 @@
 using System;
-using Quartz;
 using PostSharp;
 using PostSharp.Extensibility;
 using MELBETRA.NVR.AOP;
