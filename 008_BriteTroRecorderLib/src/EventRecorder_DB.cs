@@ -428,7 +428,7 @@ namespace BriteTro.Recorder.Lib
                             // per-event image_url read above.
                             string strDBSaveUrl = this.strImageUrl;
                             //Save To Table
-                            SaveDataToDB(drDeviceInfo, strSnapSaveFolder, strTriggerName, strTriggerAction, strDBSaveUrl, iLogId, strSnapTicks, strMediaTarget, strMediaSource, strTrigger[5], strSourceContent);
+                            SaveDataToDB(drDeviceInfo, strSnapSaveFolder, strTriggerName, strTriggerAction, strDBSaveUrl, iLogId, strSnapTicks, strMediaTarget, strMediaSource, strTriggerType, strSourceContent);
                             #endregion
                         }
                         else if (!bIsEvent || !bIsMotion)
@@ -625,6 +625,7 @@ namespace BriteTro.Recorder.Lib
 
                 if (lstSnapshotUrls.Count > 0)
                 {
+                    Directory.CreateDirectory(strRecPath);
                     for (int i = 0; i < lstSnapshotUrls.Count; i++)
                     {
                         if (lstSnapshotUrls[i] != "")
@@ -646,9 +647,7 @@ namespace BriteTro.Recorder.Lib
                             Debug.WriteLine(string.Format("KelvoTest : Source -> {0}, Target -> {1}", strAddress, strSaveFilePath));
                             try
                             {
-                                // The target folder is never created here, so the download fails
-                                // unless strRecPath already exists; each failed snapshot is
-                                // skipped and the rest are tried.
+                                // Each failed snapshot is skipped and the rest are tried.
                                 client.DownloadFile(strAddress, strSaveFilePath);
                                 lstSavePaths.Add(strSaveFilePath);
                                 lstSaveUrls.Add(strSnapshotUrl);

@@ -11,6 +11,8 @@ using MELBETRA.NVRSystem.DataAccessLibrary;
 using System.Configuration;
 using Quartz;
 using Quartz.Impl;
+using JobDetail = Quartz.Impl.JobDetailImpl;
+using Trigger = Quartz.Impl.Triggers.SimpleTriggerImpl;
 using System.IO;
 using System.Diagnostics;
 using System.Timers;
@@ -496,7 +498,7 @@ namespace BriteTro.Recorder.Lib
                 {
                     if (sched.IsStarted)
                     {
-                        sched.Shutdown();
+                        sched.Shutdown().Wait();
                     }
                 }
                 
@@ -663,7 +665,7 @@ namespace BriteTro.Recorder.Lib
                 }
                 
                 schedFact = new StdSchedulerFactory();
-                sched = schedFact.GetScheduler();
+                sched = schedFact.GetScheduler().GetAwaiter().GetResult();
                 sched.Start();
 
                 JobDetail job = new JobDetail("SchedulerRecorderJob", null, typeof(SchedulerManualRecorder));
@@ -677,9 +679,9 @@ namespace BriteTro.Recorder.Lib
                 JobDetail shutdownaddinjob = new JobDetail("SchedulerShutdownAddInJob", null, typeof(SchedulerShutdownAddIn));
                 shutdownaddinjob.JobDataMap.Add(GetType().ToString(), this);
 
-                Trigger trigRecord = TriggerUtils.MakeMinutelyTrigger(15);
-                Trigger trigAddIn = TriggerUtils.MakeMinutelyTrigger(15);
-                Trigger trigShutdownAddIn = TriggerUtils.MakeMinutelyTrigger(15);
+                Trigger trigRecord = new Trigger("t", Trigger.RepeatIndefinitely, TimeSpan.FromMinutes(15));
+                Trigger trigAddIn = new Trigger("t", Trigger.RepeatIndefinitely, TimeSpan.FromMinutes(15));
+                Trigger trigShutdownAddIn = new Trigger("t", Trigger.RepeatIndefinitely, TimeSpan.FromMinutes(15));
 
                 // Recording fires 10 seconds before each 15-minute boundary, which matches the
                 // 10-second overlap added to each end time. Add-ins are prepared iPrepareAddinMins
@@ -724,7 +726,7 @@ namespace BriteTro.Recorder.Lib
 
         }
 
-        public void Execute(JobExecutionContext context)
+        public async System.Threading.Tasks.Task Execute(IJobExecutionContext context)
         {
             Recorder localRecorder = context.JobDetail.JobDataMap.Get(typeof(Recorder).ToString()) as Recorder;
             localRecorder.DoSchedule(0, false);
@@ -738,7 +740,7 @@ namespace BriteTro.Recorder.Lib
 
         }
 
-        public void Execute(JobExecutionContext context)
+        public async System.Threading.Tasks.Task Execute(IJobExecutionContext context)
         {
             Recorder localRecorder = context.JobDetail.JobDataMap.Get(typeof(Recorder).ToString()) as Recorder;
             localRecorder.GetAddInRecorder();
@@ -752,7 +754,7 @@ namespace BriteTro.Recorder.Lib
 
         }
 
-        public void Execute(JobExecutionContext context)
+        public async System.Threading.Tasks.Task Execute(IJobExecutionContext context)
         {
             Recorder localRecorder = context.JobDetail.JobDataMap.Get(typeof(Recorder).ToString()) as Recorder;
             localRecorder.StopManualRecorder(false, true);

@@ -1,5 +1,7 @@
 using Quartz;
 using Quartz.Impl;
+using JobDetail = Quartz.Impl.JobDetailImpl;
+using Trigger = Quartz.Impl.Triggers.SimpleTriggerImpl;
 using System;
 using System.AddIn.Hosting;
 using System.Collections;
@@ -492,7 +494,7 @@ namespace BriteTro.Recorder.Lib
                 {
                     if (this.sched.IsStarted)
                     {
-                        this.sched.Shutdown();
+                        this.sched.Shutdown().Wait();
                     }
                 }
                 this.bIsTimerRecorder_ = false;
@@ -569,15 +571,16 @@ namespace BriteTro.Recorder.Lib
                 }
 
                 // Schedule columns are named by the first three letters of the day in lower case,
-                // for example "mon". Each holds comma-separated flags, one per slot.
-                string strDayOfWeek = DateTime.Today.DayOfWeek.ToString().ToLower().Substring(0, 3);
+                // for example "mon". Each holds comma-separated flags, one per slot; slot 96 (the run
+                // at 23:59:50) is slot 0 of the next day.
+                string strDayOfWeek = DateTime.Today.AddDays(iCurrentSlot / 96).DayOfWeek.ToString().ToLower().Substring(0, 3);
                 DateTime dtStartTime = DateTime.Now;
                 // 判斷該Camera有無開啟錄影
                 string strScheduleId = drMediaInfo["record_on"].ToString();
                 string strGetDataCmd = string.Format("SELECT {0} FROM av_recording_schedule WHERE schedule_id = '{1}'", strDayOfWeek, EscapeSqlValue(strScheduleId));
                 string strSchedule = da.GetInfoData(strGetDataCmd).Tables[0].Rows[0][0].ToString();
                 string[] arrSchedules = strSchedule.Split(',');
-                if (arrSchedules[iCurrentSlot] == "1")
+                if (arrSchedules[iCurrentSlot % 96] == "1")
                 {
                     // 若有則開始錄影
                     DateTime dtEndTime = DateTime.Parse(DateTime.Now.ToString("yyyy-MM-dd 00:00:00")).AddMinutes((iCurrentSlot + 1) * 15).AddSeconds(10);
@@ -659,7 +662,7 @@ namespace BriteTro.Recorder.Lib
                 }
 
                 schedFact = new StdSchedulerFactory();
-                sched = schedFact.GetScheduler();
+                sched = schedFact.GetScheduler().GetAwaiter().GetResult();
 
                 sched.Start();
 
@@ -675,9 +678,9 @@ namespace BriteTro.Recorder.Lib
                 JobDetail jobShudown = new JobDetail("SchedulerTimerShutdownAddInJob", null, typeof(SchedulerTimerShutdownAddIn));
                 jobShudown.JobDataMap.Add(this.GetType().ToString(), this);
 
-                Trigger trigger = TriggerUtils.MakeMinutelyTrigger(15);
-                Trigger triggerAddIn = TriggerUtils.MakeMinutelyTrigger(15);
-                Trigger triggerShutdownAddIn = TriggerUtils.MakeMinutelyTrigger(15);
+                Trigger trigger = new Trigger("t", Trigger.RepeatIndefinitely, TimeSpan.FromMinutes(15));
+                Trigger triggerAddIn = new Trigger("t", Trigger.RepeatIndefinitely, TimeSpan.FromMinutes(15));
+                Trigger triggerShutdownAddIn = new Trigger("t", Trigger.RepeatIndefinitely, TimeSpan.FromMinutes(15));
 
                 // The triggers are set relative to the next slot boundary. Recording starts 10
                 // seconds before it, preparation starts Prepare minutes before it, and shutdown
@@ -720,7 +723,7 @@ namespace BriteTro.Recorder.Lib
     {
         public SchedulerTimerRecorder()
         { }
-        public void Execute(JobExecutionContext context)
+        public async System.Threading.Tasks.Task Execute(IJobExecutionContext context)
         {
             TimerRecorder gObject = (TimerRecorder)context.JobDetail.JobDataMap.Get(typeof(TimerRecorder).ToString());
             gObject.DoSchedule(0, false);
@@ -731,7 +734,7 @@ namespace BriteTro.Recorder.Lib
     {
         public SchedulerTimerAddIn()
         { }
-        public void Execute(JobExecutionContext context)
+        public async System.Threading.Tasks.Task Execute(IJobExecutionContext context)
         {
             TimerRecorder gObject = (TimerRecorder)context.JobDetail.JobDataMap.Get(typeof(TimerRecorder).ToString());
             gObject.GetAddInRecorder();
@@ -742,7 +745,7 @@ namespace BriteTro.Recorder.Lib
     {
         public SchedulerTimerShutdownAddIn()
         { }
-        public void Execute(JobExecutionContext context)
+        public async System.Threading.Tasks.Task Execute(IJobExecutionContext context)
         {
             TimerRecorder gObject = (TimerRecorder)context.JobDetail.JobDataMap.Get(typeof(TimerRecorder).ToString());
             gObject.StopTimerRecorder(false, true);
