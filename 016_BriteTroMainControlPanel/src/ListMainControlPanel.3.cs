@@ -12,7 +12,6 @@ using BriteTro.Encryptor;
 using AxMediaControlLib;
 using DataAccessLibrary;
 using Jacksonsoft;
-using MediaStatus = AxMediaControlLib.MediaStatus;
 using BriteTroUtility;
 using Avtec;
 using BriteTroUpgrade;

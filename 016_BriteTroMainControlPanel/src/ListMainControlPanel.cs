@@ -545,7 +545,7 @@ namespace BriteTro.MainControlPanel
             {
                 strCondition = string.Format("LIMIT {0},{1}", iStartIndex.ToString(), iCount.ToString());
             }
-            string strSql = string.Format("SELECT * FROM nvr_camera_mapping AS Mapp LEFT JOIN nvr_setting AS SETT ON Mapp.nvr_id = SETT.nvr_id LEFT JOIN avmediaserver AS A ON Mapp.device_id = A.DeviceId LEFT JOIN privilege_device AS B ON A.DeviceId = B.device_id LEFT JOIN privilege_device_additional AS C ON B.device_id = C.device_id LEFT JOIN privilege_device_group AS D ON B.device_group_id = D.device_group_id WHERE SETT.flag_enabled='1' ORDER BY Mapp.rowid ASC {0}", strCondition);
+            string strSql = string.Format("SELECT * FROM nvr_camera_mapping AS Mapp LEFT JOIN nvr_setting AS SETT ON Mapp.nvr_id = SETT.nvr_id LEFT JOIN avmediaserver AS A ON Mapp.device_id = A.DeviceId LEFT JOIN privilege_device AS B ON A.DeviceId = B.device_id LEFT JOIN privilege_device_additional AS C ON B.device_id = C.device_id LEFT JOIN privilege_device_group AS D ON B.device_group_id = D.device_group_id WHERE SETT.flag_enabled='1' AND Mapp.nvr_id='{1}' ORDER BY Mapp.rowid ASC {0}", strCondition, iNvrId);
             DataTable dt = da.GetInfoData(strSql).Tables[0];
             return dt;
         }
@@ -921,10 +921,12 @@ namespace BriteTro.MainControlPanel
                         int iNowOrder;
                         DataRow[] drPlayList;
                         int iTotalOrder;
-                        for (int i = 0; i < iTotal; i++)
+                        for (int i = 0; i < iTotal && i < dtCurrentDevice.Rows.Count; i++)
                         {
                             drNow = dtCurrentDevice.Rows[i];
-                            iNowOrder = Convert.ToInt32(da.GetInfoData(string.Format("SELECT rowid,* FROM nvr_camera_mapping WHERE device_id='{0}' AND nvr_id='{1}'", drNow["DeviceId"].ToString(), iNvrId)).Tables[0].Rows[0]["rowid"]);
+                            DataTable dtOrder = da.GetInfoData(string.Format("SELECT * FROM nvr_camera_mapping WHERE device_id='{0}' AND nvr_id='{1}'", drNow["DeviceId"].ToString(), iNvrId)).Tables[0];
+                            if (dtOrder.Rows.Count == 0) continue;  // a device of another NVR
+                            iNowOrder = Convert.ToInt32(dtOrder.Rows[0]["rowid"]);
                             // A device's play_order is its mapping rowid, unless rows already hold
                             // an order at or above it; in that case it is the count of those rows.
                             drPlayList = dtCurrentDevice.Select(string.Format("play_order>={0}", iNowOrder), "");
@@ -970,10 +972,12 @@ namespace BriteTro.MainControlPanel
                     int iNowOrder;
                     DataRow[] drPlayList;
                     int iTotalOrder;
-                    for (int i = 0; i < iTotal; i++)
+                    for (int i = 0; i < iTotal && i < dtCurrentDevice.Rows.Count; i++)
                     {
                         drNow = dtCurrentDevice.Rows[i];
-                        iNowOrder = Convert.ToInt32(da.GetInfoData(string.Format("SELECT rowid,* FROM nvr_camera_mapping WHERE device_id='{0}' AND nvr_id='{1}'", drNow["DeviceId"].ToString(), iNvrId)).Tables[0].Rows[0]["rowid"]);
+                        DataTable dtOrder = da.GetInfoData(string.Format("SELECT * FROM nvr_camera_mapping WHERE device_id='{0}' AND nvr_id='{1}'", drNow["DeviceId"].ToString(), iNvrId)).Tables[0];
+                        if (dtOrder.Rows.Count == 0) continue;  // a device of another NVR
+                        iNowOrder = Convert.ToInt32(dtOrder.Rows[0]["rowid"]);
                         drPlayList = dtCurrentDevice.Select(string.Format("play_order>={0}", iNowOrder), "");
                         if (drPlayList.Length == 0)
                             iTotalOrder = iNowOrder;

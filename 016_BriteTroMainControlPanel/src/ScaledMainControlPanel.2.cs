@@ -8,6 +8,7 @@ using System.Management;
 using System.Windows.Forms;
 
 using BriteTro.NVR_TUNNEL;
+using BriteTro.Utility;
 
 
 namespace BriteTro.MainControlPanel

@@ -580,8 +580,8 @@ namespace BriteTro.MainControlPanel
                                               "LEFT JOIN privilege_device AS B ON A.DeviceId = B.device_id " +
                                               "LEFT JOIN privilege_device_additional AS C ON B.device_id = C.device_id " +
                                               "LEFT JOIN privilege_device_group AS D ON B.device_group_id = D.device_group_id " +
-                                              "WHERE SETT.flag_enabled='1' " +
-                                              "ORDER BY Mapp.rowid ASC {0}", strLimit);
+                                              "WHERE SETT.flag_enabled='1' AND Mapp.nvr_id='{1}' " +
+                                              "ORDER BY Mapp.rowid ASC {0}", strLimit, EscapeSqlValue(iNvrId));
             
             return da.GetInfoData(strSQL).Tables[0];
         }

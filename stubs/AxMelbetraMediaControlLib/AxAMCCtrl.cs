@@ -257,7 +257,8 @@ namespace AxMelbetraMediaControlLib
 
         public int LiveClose(int uid)
         {
-            lock (live) return live.Remove(uid) ? 1 : 0;
+            lock (live) live.Remove(uid); // closing a channel that shows nothing succeeds too
+            return 1;
         }
 
         /// <summary>userInfo is "user:password"; 1 when the camera answers 200, else 0.</summary>

@@ -1,0 +1,123 @@
+// The designer half's missing declarations: the controls InitializeComponent creates, and Dispose.
+namespace BriteTro.MainControlPanel
+{
+    partial class ListMainControlPanel
+    {
+        private System.Windows.Forms.Timer timerSystemTime;
+        private System.Windows.Forms.ToolTip ttBtnShow;
+        private System.Windows.Forms.Button btnMinimize;
+        private System.Windows.Forms.Button btnSwitch;
+        private System.Windows.Forms.Button btnAddDevice;
+        private System.Windows.Forms.Button btnRemoveDevice;
+        private System.Windows.Forms.Button btnSetupWizard;
+        private System.Windows.Forms.Button btnSystemConfig;
+        private System.Windows.Forms.Button btnPlayback30sec;
+        private System.Windows.Forms.Button btnShowInfo;
+        private System.Windows.Forms.Button btnPlayback;
+        private System.Windows.Forms.Button btnClose;
+        private System.Windows.Forms.Button btnApply;
+        private System.Windows.Forms.Button btnGetInfo;
+        private System.Windows.Forms.Button btnSearchDevice;
+        private System.Windows.Forms.Button btn16Layout;
+        private System.Windows.Forms.Button btn9Layout;
+        private System.Windows.Forms.Button btn4Layout;
+        private System.Windows.Forms.Button btn1Layout;
+        private System.Windows.Forms.Button btnDirect;
+        private System.Windows.Forms.Button btnScale;
+        private System.Windows.Forms.Panel plBackGroud;
+        private System.Windows.Forms.TableLayoutPanel tlpMain;
+        private System.Windows.Forms.Panel plEventList;
+        private System.Windows.Forms.TreeView tvDeviceList;
+        private System.Windows.Forms.ImageList ilDevice;
+        private System.Windows.Forms.Panel plDeviceConArea;
+        private System.Windows.Forms.Panel plTitle;
+        private System.Windows.Forms.CheckBox cbAllDevice;
+        private System.Windows.Forms.Label lblDeviceIpTitle;
+        private System.Windows.Forms.Label lblDeviceNameTitle;
+        private System.Windows.Forms.Panel plRight;
+        private System.Windows.Forms.TableLayoutPanel tlpRight;
+        private System.Windows.Forms.Panel pRightBottom;
+        private System.Windows.Forms.TableLayoutPanel tlpStatus;
+        private System.Windows.Forms.Panel plControlPanel;
+        private System.Windows.Forms.Panel plToolArea;
+        private System.Windows.Forms.Panel plPTZControl;
+        private System.Windows.Forms.Button btnZoomIn;
+        private System.Windows.Forms.Button btnRight;
+        private System.Windows.Forms.Button btnShow;
+        private System.Windows.Forms.Button btnAutoPan;
+        private System.Windows.Forms.Button btnSmartZoomTen;
+        private System.Windows.Forms.Button btnAutoTracking;
+        private System.Windows.Forms.Button btnRightBottom;
+        private System.Windows.Forms.Button btnRightTop;
+        private System.Windows.Forms.Button btnLeft;
+        private System.Windows.Forms.Button btnSmartZoom;
+        private System.Windows.Forms.Button btnZoomOutMax;
+        private System.Windows.Forms.Button btnZoomOut;
+        private System.Windows.Forms.Button btnFocusOut;
+        private System.Windows.Forms.Button btnBottom;
+        private System.Windows.Forms.Button btnZoomInMax;
+        private System.Windows.Forms.Button btnLeftBottom;
+        private System.Windows.Forms.Button btnFocusIn;
+        private System.Windows.Forms.Button btnLeftTop;
+        private System.Windows.Forms.Button btnTop;
+        private System.Windows.Forms.Panel plStatus;
+        private System.Windows.Forms.Panel plCameraInfo;
+        private System.Windows.Forms.GroupBox gbVideoInfo;
+        private System.Windows.Forms.DataGridView dgvCameraSetup;
+        private System.Windows.Forms.DataGridViewTextBoxColumn colResolution;
+        private System.Windows.Forms.DataGridViewTextBoxColumn colQuality;
+        private System.Windows.Forms.DataGridViewTextBoxColumn colFramerate;
+        private System.Windows.Forms.DataGridViewTextBoxColumn colMaxBR;
+        private System.Windows.Forms.Label lblCurrentCamera;
+        private System.Windows.Forms.Panel plDeviceBar;
+        private System.Windows.Forms.Label lblCameraName;
+        private System.Windows.Forms.TextBox txtDeviceName;
+        private System.Windows.Forms.TabControl tcNVRInfo;
+        private System.Windows.Forms.TabPage tpMain;
+        private System.Windows.Forms.TextBox txtMainMBr;
+        private System.Windows.Forms.TextBox txtMainFR;
+        private System.Windows.Forms.ComboBox cbMainRes;
+        private System.Windows.Forms.Label lblMainMBr;
+        private System.Windows.Forms.Label lblMainFR;
+        private System.Windows.Forms.Label lblMainRes;
+        private System.Windows.Forms.TabPage tpSub;
+        private System.Windows.Forms.DomainUpDown dudQuality;
+        private System.Windows.Forms.Label lblSubQuality;
+        private System.Windows.Forms.TextBox txtSubMBr;
+        private System.Windows.Forms.TextBox txtSubFR;
+        private System.Windows.Forms.ComboBox cbSubRes;
+        private System.Windows.Forms.Label lblSubMBr;
+        private System.Windows.Forms.Label lblSubFR;
+        private System.Windows.Forms.Label lblSubRes;
+        private System.Windows.Forms.Panel plControlContent;
+        private System.Windows.Forms.Panel plStatusBar;
+        private System.Windows.Forms.Label lblTx;
+        private System.Windows.Forms.Label lblRx;
+        private System.Windows.Forms.PictureBox pbTX;
+        private System.Windows.Forms.PictureBox pbRX;
+        private System.Windows.Forms.Label lblRAMP;
+        private System.Windows.Forms.PictureBox pbCPU;
+        private System.Windows.Forms.PictureBox pbRAM;
+        private System.Windows.Forms.Label lblCPUUsage;
+        private System.Windows.Forms.Panel plDeviceSearch;
+        private System.Windows.Forms.Label lblDeviceSearchName;
+        private System.Windows.Forms.TextBox txtSearchDevice;
+        private System.Windows.Forms.Panel plCCBlank;
+        private System.Windows.Forms.Panel plSelectContent;
+        private System.Windows.Forms.Panel plUserTime;
+        private System.Windows.Forms.PictureBox pbLight;
+        private System.Windows.Forms.Label lblSplit;
+        private System.Windows.Forms.Label lblCurrentSystemTime;
+        private System.Windows.Forms.Label lblHello;
+        private System.Windows.Forms.Panel plRightTop;
+        private System.Windows.Forms.TableLayoutPanel tlpLivePanel;
+        private System.Windows.Forms.Timer tCheck;
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+                components.Dispose();
+            base.Dispose(disposing);
+        }
+    }
+}
