@@ -31,7 +31,7 @@ start_xvfb() {
 start_mariadb() {
   local data=/tmp/avm600-mariadb cnf=/tmp/avm600-mariadb.cnf
   if ! mariadb-admin -h127.0.0.1 -uroot -p"$DB_PASSWORD" ping >/dev/null 2>&1; then
-    printf '[mysqld]\ndatadir=%s\nsocket=%s.sock\nport=3306\nbind-address=127.0.0.1\nlower_case_table_names=1\nmyisam_recover_options=DEFAULT\nuser=root\n' "$data" "$data" > "$cnf"
+    printf '[mysqld]\ndatadir=%s\nsocket=%s.sock\nport=3306\nbind-address=127.0.0.1\nlower_case_table_names=1\nmyisam_recover_options=OFF\nuser=root\n' "$data" "$data" > "$cnf"
     [ -d "$data/mysql" ] || mariadb-install-db --defaults-file="$cnf" >/dev/null 2>&1
     mariadbd --defaults-file="$cnf" >/tmp/avm600-mariadb.log 2>&1 &
     for _ in $(seq 60); do mariadb-admin --socket="$data.sock" -uroot ping >/dev/null 2>&1 && break; sleep 1; done
@@ -51,7 +51,7 @@ start_mariadb
 dotnet build AVM600Suite.slnx -nologo -v q -clp:ErrorsOnly || { echo "build failed"; exit 1; }
 dotnet build tests/Tests.csproj -nologo -v q -clp:ErrorsOnly || { echo "test build failed"; exit 1; }
 
-mono tests/bin/runner/xunit.console.exe tests/bin/Tests.dll -noshadow -xml /tmp/avm600-tests.xml | tee /tmp/avm600-tests.log
+mono tests/bin/runner/xunit.console.exe tests/bin/Tests.dll -noshadow -parallel none -xml /tmp/avm600-tests.xml | tee /tmp/avm600-tests.log
 python3 - <<'PY'
 import sys, xml.etree.ElementTree as ET
 try:

@@ -92,6 +92,7 @@ namespace Tests.DataAccess
         [Fact]
         public void RecoveryDB_WithoutBackup_RepairsACrashedTable()
         {
+            int id = da.AddInfoData("INSERT INTO system_log (log_content) VALUES ('DA crash')"); // the index then has a key block to lose
             DataAccessTests.Exec("mysql", "DROP DATABASE IF EXISTS avm600system_backup; FLUSH TABLES avm600system.system_log");
             string dataDir = da.GetInfoData("SELECT @@datadir").Tables[0].Rows[0][0].ToString();
             using (var f = File.Open(Path.Combine(dataDir, "avm600system", "system_log.MYI"), FileMode.Open)) f.SetLength(1024);
@@ -101,7 +102,7 @@ namespace Tests.DataAccess
                 da.RecoveryDB();
                 Assert.Equal("OK", CheckSystemLog());
             }
-            finally { da.UpdateInfoData("REPAIR TABLE system_log"); }  // a crashed MyISAM table opened later leaves a .BAK file that blocks DROP DATABASE
+            finally { da.UpdateInfoData("REPAIR TABLE system_log"); da.UpdateInfoData("DELETE FROM system_log WHERE log_id=@p0", id); }  // a crashed MyISAM table opened later leaves a .BAK file that blocks DROP DATABASE
         }
 
         [Fact]
