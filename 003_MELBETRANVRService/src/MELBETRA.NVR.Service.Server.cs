@@ -1,13 +1,12 @@
 namespace MELBETRA.NVR.Service
 {
-    using MELBETRA.NVR.AddIn.Util;
     using DORSAZA.HostAddInViews;
     using System;
     using System.Collections.Generic;
     using System.Configuration.Install;
     using System.Data;
-    using System.Data.EntityClient;
-    using System.Data.Objects;
+    using System.Data.Entity.Core.EntityClient;
+    using System.Data.Entity.Core.Objects;
     using System.Linq;
     using System.ServiceModel;
     using System.ServiceModel.Description;
@@ -21,7 +20,6 @@ namespace MELBETRA.NVR.Service
     using log4net.Core;
     using Quartz;
     using Quartz.Impl;
-    using Quartz.Job;
     using Amib.Threading.Internal;
     using Amib.Threading;
     using System.AddIn.Hosting;
@@ -359,7 +357,7 @@ namespace MELBETRA.NVR.Service
             }
            
             #region Override IJob.Execute routine
-            public virtual void Execute(JobExecutionContext context)
+            public virtual async System.Threading.Tasks.Task Execute(IJobExecutionContext context)
             {
                 try
                 {
@@ -410,7 +408,7 @@ namespace MELBETRA.NVR.Service
 
                      // A trigger name containing "SC" marks a retry of the scaled stream; any
                      // other name means the normal stream.
-                     if (context.Trigger.Name.IndexOf("SC") < 0)
+                     if (context.Trigger.Key.Name.IndexOf("SC") < 0)
                          runtimeStreamingInfo = self.mediaStreamInfo;
                      else
                          runtimeStreamingInfo = self.scaledMediaStreamInfo;
@@ -431,7 +429,7 @@ namespace MELBETRA.NVR.Service
                      // It is used to index mediaList below.
                      find_req_hostcount = (from x in runtimeStreamingInfo where (x.Key == sysId && x.Value.HasValue == true) select x.Value.Value.AddInProceIdx).First();
                     
-                     _log.InfoFormat("#2Finding AddInProcess Host Index ={0} for [{1}] , TriggerName={2}", find_req_hostcount, sysId, context.Trigger.Name);
+                     _log.InfoFormat("#2Finding AddInProcess Host Index ={0} for [{1}] , TriggerName={2}", find_req_hostcount, sysId, context.Trigger.Key.Name);
 
 #endregion
 
@@ -439,7 +437,7 @@ namespace MELBETRA.NVR.Service
                      IAddInStreamingServer targetStreamingMgr = null;
 
                      //[get addin process]
-                     if (context.Trigger.Name.IndexOf("SC") < 0)
+                     if (context.Trigger.Key.Name.IndexOf("SC") < 0)
                          targetStreamingMgr = self.mediaList[find_req_hostcount].Value.Streaming;
                      else
                          targetStreamingMgr = self.mediaList[find_req_hostcount].Value.ScaledStreaming;
@@ -451,7 +449,7 @@ namespace MELBETRA.NVR.Service
                      // logged, so the play below still runs.
                      try
                      {
-                         _log.InfoFormat("#3Finding AddInProcess Host Index ={0} for [{1}] , TriggerName={2}", find_req_hostcount, sysId, context.Trigger.Name);
+                         _log.InfoFormat("#3Finding AddInProcess Host Index ={0} for [{1}] , TriggerName={2}", find_req_hostcount, sysId, context.Trigger.Key.Name);
                       
                          self.StopBySysId(sysId);
                      }

@@ -4,17 +4,13 @@ using System;
 using System.AddIn.Hosting;
 using System.ServiceProcess;
 using System.ServiceModel;
-using MELBETRA.NVR.Service.Database;
 using Quartz;
 using Quartz.Impl;
-using SmartThreadPoolLib;
 using log4net;
 using MelbeTra.NVR.AddIn.Util;
 using DORSAZA.HostAddInViews;
-using Quartz.Job;
 using System.Diagnostics;
 using System.Net.NetworkInformation;
-using MELBETRA.NVR.Service.Util;
 using System.Linq.Expressions;
 using System.Collections.Generic;
 using System.Linq;
@@ -192,6 +188,7 @@ namespace MELBETRA.NVR.Service
                             // The modified StreamInfo is stored back into the dictionary after the
                             // port is set.
                             x.AddInProceIdx = (int)processIdx;
+                            x.SysId = sysId;
                             //設定Port
                             if (x.Port <= 0)
                                 x.Port = GetStreamingPort(this.mediaStreamInfo, 61000);

@@ -6,13 +6,14 @@ using DORSAZA.HostAddInViews;
 using System.Threading;
 using System.AddIn.Hosting;
 using MelbeTra.NVR.AddIn.Util;
-using System.Data.Objects;
+using System.Data.Entity.Core.Objects;
 using System.ServiceModel;
 using MELBETRA.NVR.Service;
 using System.IO;
 using System.Diagnostics;
 using Quartz;
 using Quartz.Impl;
+using Quartz.Impl.Triggers;
 using System.AddIn;
 using System.Linq.Expressions;
 namespace MELBETRA.NVR.Service
@@ -56,28 +57,28 @@ namespace MELBETRA.NVR.Service
                         String refreshTriggerGroup = String.Format("{0}G{1}", "R", refreshJobName);
                         String refreshJobGroup = String.Format("{0}JG{1}", "R", refreshJobName);
 
-                        Trigger refreshTrigger =
-                            scheduler.GetTrigger(refreshTriggerName, refreshTriggerGroup);
+                        ITrigger refreshTrigger =
+                            scheduler.GetTrigger(new TriggerKey(refreshTriggerName, refreshTriggerGroup)).Result;
 
                         // An existing refresh trigger is paused while it is replaced, so it cannot
                         // fire in the middle of rescheduling.
                         if (refreshTrigger != null)
-                            scheduler.PauseTrigger(refreshTriggerName, refreshTriggerGroup);
+                            scheduler.PauseTrigger(new TriggerKey(refreshTriggerName, refreshTriggerGroup));
 
-                        JobDetail refreshJob =
-                          new JobDetail(refreshJobName, refreshJobGroup, typeof(RefreshJob));
+                        JobDetailImpl refreshJob =
+                          new JobDetailImpl(refreshJobName, refreshJobGroup, typeof(RefreshJob));
                         refreshJob.JobDataMap.Add(JobData.MediaServer.ToString(), this);
 
-                        SimpleTrigger refreshNowTrigger = null;
+                        SimpleTriggerImpl refreshNowTrigger = null;
                         refreshNowTrigger =
-                          new SimpleTrigger(
+                          new SimpleTriggerImpl(
                                     refreshTriggerName,
                                     refreshTriggerGroup,
                                     refreshJobName,
                                     refreshJobGroup,
                                     DateTime.Now.AddSeconds(90).ToUniversalTime(),
                                     null,
-                                    SimpleTrigger.RepeatIndefinitely,
+                                    SimpleTriggerImpl.RepeatIndefinitely,
                                     TimeSpan.FromSeconds(30));
 
                         // A missed refresh fires right away, for example after the scheduler was
@@ -89,8 +90,8 @@ namespace MELBETRA.NVR.Service
                             // When a trigger already exists, only the trigger is swapped. The job
                             // registered earlier stays in place, so the new refreshJob built above
                             // is not used.
-                            scheduler.RescheduleJob(refreshTriggerName, refreshTriggerGroup, refreshNowTrigger);
-                            scheduler.ResumeTrigger(refreshTriggerName, refreshTriggerGroup);
+                            scheduler.RescheduleJob(new TriggerKey(refreshTriggerName, refreshTriggerGroup), refreshNowTrigger);
+                            scheduler.ResumeTrigger(new TriggerKey(refreshTriggerName, refreshTriggerGroup));
                         }
                         else scheduler.ScheduleJob(refreshJob, refreshNowTrigger);
 
@@ -241,6 +242,7 @@ namespace MELBETRA.NVR.Service
                             int port = 61000 + idx;
 
                             info.AddInProceIdx = idx1;
+                            info.SysId = m.Sysid;
                             info.Port = port;
                             info.DeviceId = m.DeviceId;
                             info.MRL = mrl;
@@ -413,20 +415,20 @@ namespace MELBETRA.NVR.Service
             String streamingItemTriggerGroupPrefix = String.Format("{0}G{1}", prefix[0], itemId);
             String streamingItemJobGroup = String.Format("{0}JG{1}", prefix[0], itemId);
 
-            Trigger retryTrigger =
-                scheduler.GetTrigger(streamingItemTriggerNamePrefix,
-                                       streamingItemTriggerGroupPrefix);
+            ITrigger retryTrigger =
+                scheduler.GetTrigger(new TriggerKey(streamingItemTriggerNamePrefix,
+                                       streamingItemTriggerGroupPrefix)).Result;
 
-            JobDetail retryJob =
-              new JobDetail(streamingItemJobName, streamingItemJobGroup, typeof(ReTryJob));
+            JobDetailImpl retryJob =
+              new JobDetailImpl(streamingItemJobName, streamingItemJobGroup, typeof(ReTryJob));
             // The job data carries the item id and this server so the retry job can restart that
             // stream.
             retryJob.JobDataMap.Add(JobData.ItemId.ToString(), itemId);
             retryJob.JobDataMap.Add(JobData.MediaServer.ToString(), this);
 
-            SimpleTrigger retryNowTrigger = null;
+            SimpleTriggerImpl retryNowTrigger = null;
             retryNowTrigger =
-              new SimpleTrigger(
+              new SimpleTriggerImpl(
                         streamingItemTriggerNamePrefix,
                         streamingItemTriggerGroupPrefix,
                         streamingItemJobName,
@@ -451,7 +453,7 @@ namespace MELBETRA.NVR.Service
                 DateTime.Now.AddSeconds(reconnectInterval).ToString("yyyy-MM-dd HH:mm:ss")));
 
             if (retryTrigger != null)
-                scheduler.RescheduleJob(streamingItemTriggerNamePrefix, streamingItemTriggerGroupPrefix, retryNowTrigger);
+                scheduler.RescheduleJob(new TriggerKey(streamingItemTriggerNamePrefix, streamingItemTriggerGroupPrefix), retryNowTrigger);
             else scheduler.ScheduleJob(retryJob, retryNowTrigger);
         }
 

@@ -1,7 +1,4 @@
-using AVMet600AddInHostView;
 using MelbeTra.NVR.AddIn.Util;
-using MELBETRA.NVR.AOP.AspectDefineAttribute;
-using MELBETRA.NVR.AOP.AspectImplementationAttribute;
 using Quartz;
 using Quartz.Impl;
 using Quartz.Impl.Calendar;

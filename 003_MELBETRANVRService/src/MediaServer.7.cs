@@ -6,9 +6,7 @@ using System.ServiceProcess;
 using System.Collections.Generic;
 using System.Threading;
 using Quartz;
-using Quartz.Collection;
 using Quartz.Impl;
-using Quartz.Job;
 using log4net;
 using Amib.Threading;
 using DORSAZA.HostAddInViews;
@@ -203,7 +201,7 @@ namespace MELBETRA.NVR.Service
             subscribers = new Dictionary<IMediaServerEvents, IContextChannel>();
             DBServer="127.0.0.1";
             DBName="avm600system";
-            DBPW="<db-password>";
+            DBPW="YOUR_DB_PASSWORD";
             DBID="root";
             _log = LogManager.GetLogger(typeof(MediaServer));
             ThreadPool = null;
@@ -227,7 +225,7 @@ namespace MELBETRA.NVR.Service
             /// Queues the refresh on the media server's work-item group so the scheduler thread is
             /// not held by database work. Failures when queuing are logged at debug level only.
             /// </summary>
-            public virtual void Execute(JobExecutionContext context)
+            public virtual async System.Threading.Tasks.Task Execute(IJobExecutionContext context)
             {
                 try
                 {
@@ -238,72 +236,7 @@ namespace MELBETRA.NVR.Service
                     ms.refreshJobWorkItemGroup.QueueWorkItem(delegate(object queueState)
                     {
                         _log.Info(string.Format("Refresh Job Start QueueItem"));
-                        #region refresh
-
-                        using (avm600systemEntities context2 = new avm600systemEntities(ms.DBConnStr))
-                        {
-                            // Copies the runtime table before iterating, because the state handler
-                            // called below can remove entries from it when a state is Stopped.
-                            Dictionary<long, StreamInfo?> dev = ms.scaledMediaStreamInfo.Where(x => x.Value != null).ToDictionary(x => x.Key, x => x.Value);
-
-                            foreach (KeyValuePair<Int64, StreamInfo?> db in dev)
-                            {
-                                StreamInfo? si;
-                                // Reads the entry again from the live table, since it may have
-                                // been removed after the copy was taken.
-                                ms.scaledMediaStreamInfo.TryGetValue(db.Key, out si);
-                                if (si != null)
-                                {
-
-                                    // The port is built by appending the card number to "3000" as
-                                    // text, so card 1 gives 30001 and card 12 gives 300012; the
-                                    // refresh is skipped while that server is unavailable.
-                                    if (ms.DORSAZAServerEnable(Int32.Parse("3000" +((int)(db.Value.Value.Card)).ToString())))
-                                    {
-                                        var avm = from a in context2.avmediaserver
-                                                  where a.SYSID == db.Key
-                                                  select a;
-                                        foreach (avmediaserver avms in avm)
-                                        {
-                                            _log.Info(string.Format("MediaServer Refresh  MRL={0},State={1},SYSID={2}", si.Value.MRL, (StreamingServerStates)si.Value.State, db.Key));
-
-
-                                            // Only a runtime state that differs from the stored
-                                            // one, or a missing stored state, is replayed, so
-                                            // matching records cause no database write or
-                                            // subscriber callback.
-                                            if (avms.ScaledStreamingState == null || si.Value.State != (StreamingServerStates)avms.ScaledStreamingState)
-                                            {
-                                                ms.OnStreamingStateChanged2(new DORSAZA.HostAddInViews.StreamingStateChangedEventArgs(si.Value.DeviceId, new StreamingState(si.Value.State, DORSAZA.HostAddInViews.WebCastSequenceNr.FromULong(0), DORSAZA.HostAddInViews.WebCastDeviceId.FromString(si.Value.MRL))));
-                                            }
-                                        }
-                                    }
-                                    else
-                                    {
-                                        _log.DebugFormat("MediaServer Refresh Job DORSAZA not available");
-                                    }
-                                } 
-                            }
-
-                            // Picks stored records still marked Streaming, Teardown or Error whose
-                            // SysId has no runtime entry, so a stream that vanished from the
-                            // runtime table is pushed through the state handler with its stored
-                            // state.
-                            List<avmediaserver> rd = context2.avmediaserver.Where(x => x.ScaledStreamingState != null
-                                 &&( ((StreamingServerStates)x.ScaledStreamingState).Equals(StreamingServerStates.Streaming) ||
-                                     ((StreamingServerStates)x.ScaledStreamingState).Equals(StreamingServerStates.Teardown) ||
-                                     ((StreamingServerStates)x.ScaledStreamingState).Equals(StreamingServerStates.Error) 
-                                ) 
-                                && !ms.scaledMediaStreamInfo.Select(d => d.Value).Any(m => m.Value.SysId == x.SYSID)).ToList();
-                            foreach (avmediaserver a in rd)
-                            {
-                                // Replays the stored state for the orphaned record; a Teardown or
-                                // Error replay also schedules a retry job for it.
-                                ms.OnStreamingStateChanged2(new DORSAZA.HostAddInViews.StreamingStateChangedEventArgs(a.SYSID.ToString(), new StreamingState((StreamingServerStates)a.ScaledStreamingState, 10001, a.ScaledStreamingURL)));
-                            }
-                        }
-                        #endregion refresh
-                        return null;
+                        return new RefreshJobClosure() { context = context }.RunRefresh(queueState);
                     }, context);
                 }
                 catch (Exception e)

@@ -11,7 +11,6 @@ using Amib.Threading;
 
 namespace MELBETRA.NVR.Service
 {
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single)]
     public partial class MediaServer : IMediaServer
     {
         /// <summary>
@@ -32,6 +31,7 @@ namespace MELBETRA.NVR.Service
         protected struct StreamInfo
         {
             public int AddInProceIdx;
+            public long SysId;
             public int Port;
             public StreamingServerStates State;
             public string MRL;

@@ -1,10 +1,13 @@
 using System;
-using System.Data.EntityClient;
-using System.Data.Metadata.Edm;
-using System.Data.Objects;
-using System.Data.Objects.DataClasses;
+using System.Data.Entity.Core.EntityClient;
+using System.Data.Entity.Core.Metadata.Edm;
+using System.Data.Entity.Core.Objects;
+using System.Data.Entity.Core.Objects.DataClasses;
 using System.ServiceModel;
 using System.Runtime.Serialization;
+
+// Marks the assembly as holding the model's entity types, for EF to map them by their attributes.
+[assembly: EdmSchemaAttribute()]
 
 namespace MELBETRA.NVR.Service
 {

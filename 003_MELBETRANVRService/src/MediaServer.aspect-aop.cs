@@ -267,7 +267,7 @@ namespace MELBETRA.NVR.Service
                 {
                     for (int j = 1; j < gap; j++)
                     {
-                        if (Helper.CheckTcpPortAvailable(ports[i] + j))
+                        if (MelbeTra.NVR.AddIn.Util.Helper.CheckTcpPortAvailable(ports[i] + j))
                         {
                             port = ports[i] + j;
                             return port;
@@ -287,7 +287,7 @@ namespace MELBETRA.NVR.Service
                 // ArgumentException is thrown to the caller.
                 for (int i = 0; i < 512; i++)
                 {
-                    if (Helper.CheckTcpPortAvailable(basePort + i))
+                    if (MelbeTra.NVR.AddIn.Util.Helper.CheckTcpPortAvailable(basePort + i))
                     {
                         port = basePort + i;
                         break;

@@ -4,19 +4,17 @@ using System.Collections.ObjectModel;
 using System.Linq;
 
 using System.AddIn.Hosting;
-using MELBETRA.NVR.AddIn;
 using Amib.Threading;
 using System.Diagnostics;
 using System.ServiceProcess;
 using Quartz;
 using Quartz.Impl;
-using MELBETRA.NVR.Data;
 using System.ServiceModel;
 using System.Configuration;
 using log4net;
 using System.Configuration.Install;
 using MELBETRA.NVR.AOP;
-using System.Data.Objects;
+using System.Data.Entity.Core.Objects;
 using System.Linq.Expressions;
 
 namespace MELBETRA.NVR.Service
@@ -247,7 +245,7 @@ namespace MELBETRA.NVR.Service
                 if (sf == null)
                     sf = new StdSchedulerFactory();
                 if (scheduler == null)
-                    scheduler = sf.GetScheduler();
+                    scheduler = sf.GetScheduler().Result;
                 if (!scheduler.IsStarted)
                     scheduler.Start();
                 if (!string.IsNullOrEmpty(ConfigurationManager.AppSettings["ReConnectInterval"]))

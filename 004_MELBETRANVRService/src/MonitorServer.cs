@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;
-using MELBETRA.NVR.AddIn.Util;
 using MelbeTra.NVR.Util;
 using System.Threading;
 using log4net;
@@ -144,6 +143,7 @@ namespace MELBETRA.NVR.Service
                             avh2Keypad = new AVH2Keypad("COM2");
                         else
                             avh2Keypad = new AVH2Keypad(Port);
+                        avh2Keypad.KeyPadCheckAliveEvent += new EventHandler(avh2Keypad_KeyPadCheckAliveEvent);
 
                         if (avh2Keypad.Open())
                         {

@@ -1,6 +1,7 @@
 // Stands in for the IP camera / NVR the suite talks to over HTTP: answers the CGI calls the code
 // makes (guest/Login.cgi, user/Config.cgi get/set, supervisor/PwdGrp.cgi, user/Stream.cgi get and
-// its MJPEG stream) on 127.0.0.1 with HTTP basic auth (none when the user is empty). Replies are
+// its MJPEG stream) on 127.0.0.1 with HTTP basic auth (none when the user is empty; the root page "/"
+// answers 200 without, as the media server probes it). Replies are
 // "key=value" lines separated by '\n'; what set/update stores is kept in Settings.
 using System;
 using System.Collections.Generic;
@@ -126,7 +127,9 @@ namespace CameraStandIn
                     }
                 string action = query.Where(p => p.Key == "action").Select(p => p.Value).FirstOrDefault();
 
-                if (!string.IsNullOrEmpty(user) && auth != user + ":" + password)
+                if (path == "/")
+                    Reply(ns, "200 OK", "", "");
+                else if (!string.IsNullOrEmpty(user) && auth != user + ":" + password)
                     Reply(ns, "401 Unauthorized", "WWW-Authenticate: Basic realm=\"camera\"\r\n", "");
                 else if (path.EndsWith("/Login.cgi"))
                     Reply(ns, "200 OK", "", Lines(k => k.IndexOf('.') < 0));

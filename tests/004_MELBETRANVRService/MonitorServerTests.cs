@@ -1,0 +1,137 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.ServiceModel;
+using System.Threading;
+using MELBETRA.NVR.Service.Client;
+using Tests.MediaServer;
+using Xunit;
+
+namespace Tests.MonitorServer
+{
+    /// <summary>
+    /// The media server (003) as the monitor server sees it: a stream that has been opening for five minutes, and one
+    /// that has just begun buffering.
+    /// </summary>
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Multiple, UseSynchronizationContext = false)]
+    public class MediaServerStandIn : IMediaServer
+    {
+        public readonly List<string> Calls = new List<string>();
+
+        bool Log(string call) { lock (Calls) Calls.Add(call); return true; }
+
+        public bool Subscribe()
+        {
+            var callback = OperationContext.Current.GetCallbackChannel<IMediaServerCallback>();
+            ThreadPool.QueueUserWorkItem(_ =>
+            {
+                Thread.Sleep(1000); // after the reply, as a state change comes
+                try
+                {
+                    callback.StreamingStateChanged(new DeviceStreamInfo { SysId = 7, DeviceId = "cam7", State = StreamingStates.Opening, StateChangedTime = DateTime.Now.AddMinutes(-5) });
+                    callback.StreamingStateChanged(new DeviceStreamInfo { SysId = 8, DeviceId = "cam8", State = StreamingStates.Buffering, StateChangedTime = DateTime.Now });
+                }
+                catch (Exception) { } // the monitor server has gone
+            });
+            return Log("Subscribe");
+        }
+
+        public bool CheckDB() { return Log("CheckDB"); }
+        public DeviceStreamInfo GetStreamInfo(string deviceId, bool flagScaled) { Log("GetStreamInfo " + deviceId); return new DeviceStreamInfo { SysId = 7, DeviceId = deviceId }; }
+        public bool StopBySysId(long sysId) { return Log("Stop " + sysId); }
+        public bool PlayBySysId(long sysId) { return Log("Play " + sysId); }
+    }
+
+    /// <summary>
+    /// The monitor server run by mono-service beside a media server stand-in, its keypad on one end of a pty pair.
+    /// </summary>
+    public sealed class MonitorFixture : IDisposable
+    {
+        readonly string keypad = Path.Combine(Path.GetTempPath(), "avh2_" + Guid.NewGuid().ToString("N"));
+        readonly Process socat;
+        ServiceHost host;
+        readonly MonoService monitor;
+        public readonly MediaServerStandIn Media = new MediaServerStandIn();
+        public readonly List<string> KeypadLines = new List<string>();
+
+        public MonitorFixture()
+        {
+            try
+            {
+                host = new ServiceHost(Media);
+                host.AddServiceEndpoint(typeof(IMediaServer), new NetTcpBinding(SecurityMode.None), "net.tcp://127.0.0.1:8731/MediaServer");
+                host.Open();
+                socat = Process.Start(new ProcessStartInfo("socat", "pty,raw,echo=0,link=" + keypad + " pty,raw,echo=0,link=" + keypad + "_device") { UseShellExecute = false });
+                Assert.True(MonoService.WaitFor(() => File.Exists(keypad + "_device")));
+                var device = new StreamReader(new FileStream(keypad + "_device", FileMode.Open, FileAccess.Read));
+                new Thread(() => { try { for (string l; (l = device.ReadLine()) != null; ) lock (KeypadLines) KeypadLines.Add(l); } catch (IOException) { } }) { IsBackground = true }.Start();
+                monitor = new MonoService("MELBETRA.NVR.Service.MonitorServer.exe", 8732, keypad);
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
+        }
+
+        public void RestartMedia()
+        {
+            host.Abort();
+            host = new ServiceHost(Media);
+            host.AddServiceEndpoint(typeof(IMediaServer), new NetTcpBinding(SecurityMode.None), "net.tcp://127.0.0.1:8731/MediaServer");
+            host.Open();
+        }
+
+        public bool Keypad(string line) { return MonoService.WaitFor(() => { lock (KeypadLines) return KeypadLines.Contains(line); }); }
+
+        public void Dispose()
+        {
+            monitor?.Dispose();
+            host.Abort();
+            socat?.Kill();
+        }
+    }
+
+    [Collection("MediaServerPort")]
+    public class MonitorServerTests : IClassFixture<MonitorFixture>
+    {
+        readonly MonitorFixture fixture;
+
+        public MonitorServerTests(MonitorFixture fixture) { this.fixture = fixture; }
+
+        [Fact]
+        public void ActivationIsRefused_AndTheBuzzerReachesTheKeypad()
+        {
+            var client = new MonitorServerClient(new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://127.0.0.1:8732/MonitorServer"));
+            Assert.True(fixture.Keypad("DOWNLOAD")); // the licence was read
+            Assert.False(client.IsActivation());
+            Assert.True(string.IsNullOrEmpty(client.InqueryFeature()));
+            Assert.True(client.BuzzerOn());
+            Assert.True(fixture.Keypad("BUZZER ON"));
+            Assert.True(client.BuzzerOff());
+            Assert.True(fixture.Keypad("BUZZER OFF"));
+        }
+
+        [Fact]
+        public void ReSubscribes_AfterTheMediaServerRestarts()
+        {
+            Assert.True(MonoService.WaitFor(() => { lock (fixture.Media.Calls) return fixture.Media.Calls.Contains("Subscribe"); }));
+            fixture.RestartMedia();
+            Assert.True(MonoService.WaitFor(() => { lock (fixture.Media.Calls) return fixture.Media.Calls.Count(c => c == "Subscribe") >= 2; }, 40));
+        }
+
+        [Fact]
+        public void AStreamStuckInOpening_IsStoppedAndPlayedAgain_OnTheKeypadsAliveCheck_AFreshOneIsLeft()
+        {
+            Func<string[]> calls = () => { lock (fixture.Media.Calls) return fixture.Media.Calls.ToArray(); };
+            Assert.True(MonoService.WaitFor(() => calls().Contains("Play 7"), 30));
+            var c = calls().ToList();
+            int get = c.IndexOf("GetStreamInfo cam7"), stop = c.IndexOf("Stop 7"), play = c.IndexOf("Play 7");
+            Assert.True(0 <= get && get < stop && stop < play, string.Join(", ", c));
+            Assert.DoesNotContain("GetStreamInfo cam8", c); // within its BufferingTimeout
+            Assert.True(fixture.Keypad("ALIVE"));
+        }
+    }
+}
