@@ -10,8 +10,9 @@ namespace MELBETRA.NVRSystem.DataAccessLibrary
 {
     public class MySQL_DataAccess
     {
-        // TINYINT(1) flags (is_NVR, is_faraday...) come back as numbers: 016 compares them with "1".
-        private const string strConnection = "server=127.0.0.1;uid=root;pwd=YOUR_DB_PASSWORD;database=avm600system;Treat Tiny As Boolean=false";
+        // TINYINT(1) flags (is_NVR, is_faraday...) come back as numbers: 016 compares them with "1". The suite uses no
+        // transactions: a stray ambient one (Mono's WCF channels leave one on their threads) is not joined.
+        private const string strConnection = "server=127.0.0.1;uid=root;pwd=YOUR_DB_PASSWORD;database=avm600system;Treat Tiny As Boolean=false;AutoEnlist=false";
         private const string strDatabase = "avm600system";
         // BackupDB copies every table here; RecoveryDB copies them back.
         private const string strBackupDatabase = "avm600system_backup";

@@ -3,6 +3,7 @@ using System.IO;
 using System.Net.Sockets;
 using System.Runtime.Serialization;
 using System.ServiceModel;
+using System.Transactions;
 using System.ServiceModel.Channels;
 
 namespace MELBETRA.NVR.Service.Client
@@ -89,13 +90,16 @@ namespace MELBETRA.NVR.Service.Client
 
         /// <summary>
         /// A call whose transport failure comes as a CommunicationException, as WCF reports it: Mono's net.tcp channel
-        /// lets the socket's own exceptions through.
+        /// lets the socket's own exceptions through. Mono's duplex channel also leaves an ambient transaction on the
+        /// calling thread, which the caller's next MySQL connection would enlist in: the caller's is put back.
         /// </summary>
         T Call<T>(Func<IMediaServer, T> call)
         {
+            Transaction ambient = Transaction.Current;
             try { return call(Channel); }
             catch (SocketException e) { throw new EndpointNotFoundException(e.Message, e); }
             catch (IOException e) { throw new CommunicationException(e.Message, e); }
+            finally { Transaction.Current = ambient; }
         }
 
         /// <summary>

@@ -14,7 +14,7 @@ namespace Tests.AVM600
     // addresses under DeviceID 77 and are removed afterwards.
     public class DataBaseTests : IDisposable
     {
-        const string Conn = "server=127.0.0.1;uid=root;pwd=YOUR_DB_PASSWORD;database=AVM600System;";
+        const string Conn = "server=127.0.0.1;uid=root;pwd=YOUR_DB_PASSWORD;database=AVM600System;AutoEnlist=false";
         readonly AVM600_DataBase m_DB = new AVM600_DataBase(Conn);
 
         static object Sql(string sql, params object[] args)

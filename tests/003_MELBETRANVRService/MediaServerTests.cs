@@ -60,7 +60,7 @@ namespace Tests.MediaServer
     [Collection("MediaServerPort")]
     public class MediaServerTests
     {
-        const string Db = "server=127.0.0.1;uid=root;pwd=YOUR_DB_PASSWORD;database=avm600system";
+        const string Db = "server=127.0.0.1;uid=root;pwd=YOUR_DB_PASSWORD;database=avm600system;AutoEnlist=false";
 
         static object Sql(string sql, params object[] args)
         {

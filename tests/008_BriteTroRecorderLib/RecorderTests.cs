@@ -70,7 +70,7 @@ namespace Tests.RecorderLib
 
         static DataTable Sql(string sql, params object[] args)
         {
-            using (var c = new MySqlConnection("server=127.0.0.1;uid=root;pwd=YOUR_DB_PASSWORD;database=avm600system;Treat Tiny As Boolean=false"))
+            using (var c = new MySqlConnection("server=127.0.0.1;uid=root;pwd=YOUR_DB_PASSWORD;database=avm600system;Treat Tiny As Boolean=false;AutoEnlist=false"))
             {
                 var cmd = new MySqlCommand(sql, c);
                 for (int i = 0; i < args.Length; i++) cmd.Parameters.AddWithValue("@p" + i, args[i]);

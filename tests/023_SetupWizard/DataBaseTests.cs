@@ -12,7 +12,7 @@ namespace Tests.Wizard
     [Collection("avm600system")]
     public class DataBaseTests : IDisposable
     {
-        private const string Conn = "server=127.0.0.1;uid=root;pwd=YOUR_DB_PASSWORD;database=AVM600System";
+        private const string Conn = "server=127.0.0.1;uid=root;pwd=YOUR_DB_PASSWORD;database=AVM600System;AutoEnlist=false";
         private readonly DataBase db = new DataBase(Conn);
         private readonly List<CameraData> saved = new List<CameraData>();
         private readonly List<string> setting, mapping;
