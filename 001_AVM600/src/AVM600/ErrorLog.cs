@@ -24,7 +24,7 @@ namespace AVM600
         {
             lock (m_Lock)
             {
-                File.AppendAllText(AppDomain.CurrentDomain.BaseDirectory + "AVM600_ErrorLog.txt",
+                File.AppendAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AVM600_ErrorLog.txt"),
                     DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss ") + message + Environment.NewLine);
             }
         }
