@@ -3,6 +3,7 @@ using System.Linq;
 using System.ServiceModel;
 using System.Diagnostics;
 using System.Data;
+using DORSAZAViewer3.MediaServer_DORSAZA;
 
 namespace BriteTro
 {

@@ -559,7 +559,7 @@ namespace BriteTro.MainGUI
             this.axAMCCtrl1.Enabled = true;
             this.axAMCCtrl1.Location = new System.Drawing.Point(471, 12);
             this.axAMCCtrl1.Name = "axAMCCtrl1";
-            this.axAMCCtrl1.OcxState = ((System.Windows.Forms.AxHost.State)(resources.GetObject("axAMCCtrl1.OcxState")));
+            // this.axAMCCtrl1.OcxState = ((System.Windows.Forms.AxHost.State)(resources.GetObject("axAMCCtrl1.OcxState"))); // EventSetup.resx is not in the repo
             this.axAMCCtrl1.Size = new System.Drawing.Size(192, 192);
             this.axAMCCtrl1.TabIndex = 6;
             this.axAMCCtrl1.Visible = false;

@@ -1,9 +1,7 @@
 using System;
-using BriteTro.Vortex;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using DataAccessLibrary;
 using System.IO;
 using System.Diagnostics;
 using System.Reflection;
@@ -16,6 +14,7 @@ using MELBETRA.NVR.Service;
 using System.Threading;
 using System.ServiceModel;
 using MELBETRA.NVR.Service.Client;
+using DeviceStreamInfo = MELBETRA.NVR.Service.DeviceStreamInfo;
 using System.Windows.Forms.Integration;
 using AxMelbetraMediaControlLib;
 using System.Web.Security;
@@ -532,7 +531,7 @@ namespace BriteTro.MainGUI
                 //try to start Service
                 StartBroadcastService();
             }
-            catch(ArgumentException ex)
+            catch(Exception ex)
             {
                 Debug.WriteLine(ex.Message);
                 Debug.WriteLine(ex.Source);
@@ -1059,6 +1058,7 @@ namespace BriteTro.MainGUI
 
         }
 		#endregion
+#if WINMM_PLAYSOUND // for the older [Flags] eAlertType; LivePlayerMenu.6.cs holds the DoPlaySound that is built
         /// <summary>
         /// Play the buzz.
         /// </summary>
@@ -1203,5 +1203,6 @@ namespace BriteTro.MainGUI
             }
             
         }
+#endif
     }
 }

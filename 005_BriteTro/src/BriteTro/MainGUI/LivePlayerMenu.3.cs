@@ -16,16 +16,14 @@ using DORSAZA.HostAddInViews;
 
 using AxMelbetraMediaControlLib;
 using MelbeTra.NVR.Util;
-using MelbeTra.NVR.nLive555.Util;
 
-using DataAccessLibrary;
 using BriteTro.Utility;
 
-using AutoSetup;
 using System.Media;
 
 using GlacialComponents;
 using Microsoft.Win32;
+using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
 
 namespace BriteTro.MainGUI
 {
@@ -243,8 +241,8 @@ namespace BriteTro.MainGUI
                             // used with lstRecorderStatusChange, so both lists must keep the same
                             // order.
                             int iTarget = -1;
-                            for (int counter = 0; counter < fmRec.lstRecorderStatusMrlId.Count; counter++)
-                                if (fmRec.lstRecorderStatusMrlId[counter] == drContent["device_id"].ToString()) 
+                            for (int counter = 0; counter < (bIsManualRecord_ ? fmRec.lstRecorderStatusMrlId : fmTimerRec.lstRecorderStatusMrlId).Count; counter++)
+                                if ((bIsManualRecord_ ? fmRec.lstRecorderStatusMrlId : fmTimerRec.lstRecorderStatusMrlId)[counter] == drContent["device_id"].ToString()) 
                                 { iTarget = counter; break; }
                             if (bIsManualRecord_)
                             {

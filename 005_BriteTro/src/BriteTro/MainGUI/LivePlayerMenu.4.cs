@@ -199,7 +199,7 @@ namespace BriteTro.MainGUI
                 bStatus = false;
                 ThreadPool.QueueUserWorkItem(new WaitCallback(delegate(Object o)
                 {
-                    ((TimerRecorder)o).StopTimerRecorder(bNeedShutdownProc, true);
+                    ((TimerRecorder)o).StopTimerRecorder(true, bNeedShutdownProc);
                     bStatus = true;
                 }), fmTimerRec);
 
@@ -257,7 +257,7 @@ namespace BriteTro.MainGUI
                 bStatus = false;
                 ThreadPool.QueueUserWorkItem(new WaitCallback(delegate(Object o)
                 {
-                    ((BriteTro.Recorder.Lib.Recorder)o).StopManualRecorder(bNeedShutdownProc, true);
+                    ((BriteTro.Recorder.Lib.Recorder)o).StopManualRecorder(true, bNeedShutdownProc);
                     bStatus = true;
                 }), fmRec);
 
@@ -571,7 +571,10 @@ namespace BriteTro.MainGUI
 
             for (int i = 0; i < psAllProcess.Length; i++)
             {
-                if (psAllProcess[i].ProcessName == strProcessName)
+                // Mono reads a process's name when asked: a process that ended since the list was taken has none.
+                string strName;
+                try { strName = psAllProcess[i].ProcessName; } catch (InvalidOperationException) { continue; }
+                if (strName == strProcessName)
                 {
                     iCount++;
                     if (iCount == iProcessCount)
@@ -658,7 +661,7 @@ namespace BriteTro.MainGUI
                 bStatus = false;
                 ThreadPool.QueueUserWorkItem(new WaitCallback(delegate(Object o)
                 {
-                    ((EventRecorder_DB)o).StartEventRecorder();
+                    ((EventRecorder_DB)o).StartEvneRecorder();
                     bStatus = true;
                 }), (Object)fmEventRec);
 

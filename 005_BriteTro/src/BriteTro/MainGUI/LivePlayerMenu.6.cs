@@ -7,35 +7,19 @@ using System.IO;
 using System.ServiceModel;
 using System.Security.Permissions;
 
-using DataAccessLibrary.Utility.ACL;
-using DataAccessLibrary.Utility.RFID;
-using DataAccessLibrary.Utility.SmartCard;
 using System.Runtime.ConstrainedExecution;
 using Microsoft.Win32.SafeHandles;
 using System.Security;
 using System.Security.Cryptography;
-using DataAccessLibrary.Function;
 using System.Management.Instrumentation;
-using MELBETRA.DigitalDevice.Classes.Comm;
 
-using BriteTro.BodyGUI;
 using BriteTro.Recorder.Lib;
-using DataAccessLibrary.Account_Mgmt;
-using DataAccessLibrary.OSD;
 using BriteTro.Utility;
-using BriteTro.Global_Resource;
-using DataAccessLibrary.Database;
-using DataAccessLibrary.Data;
 using GlacialComponents.Controls;
 using System.ServiceProcess;
 using Microsoft.Win32;
 using System.Management;
-using MelbeTra.NVR.Service.Client;
-using MonitorServerConfiguration;
 using System.ServiceModel.Configuration;
-using BriteTro.Global_Resource.HTTP;
-using TfrmAutoSetup;
-using BriteTro.HTTPD;
 
 
 namespace BriteTro.MainGUI

@@ -4,11 +4,8 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using BriteTro.MainGUI;
 using BriteTro.MainGUI.OCXCmdWebMethod;
-using BriteTro.DataAccessLibrary.DataGetString;
-using BriteTro.DataAccessLibrary.DataBuilder;
 using BriteTro.Utility;
 using BriteTro.Recorder.Lib;
-using BriteTro.DataAccessLibrary;
 
 namespace BriteTro.MainGUI
 {

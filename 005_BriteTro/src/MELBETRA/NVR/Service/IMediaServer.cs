@@ -1,5 +1,6 @@
 #pragma warning disable 1591
 
+namespace DORSAZAViewer3.MediaServer_DORSAZA {
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "3.0.0.0")]
 [System.ServiceModel.ServiceContractAttribute(ConfigurationName="IMediaServer", CallbackContract=typeof(IMediaServerCallback))]
 public interface IMediaServer {
@@ -49,6 +50,7 @@ public interface IMediaServerCallback {
     
     [System.ServiceModel.OperationContractAttribute(IsOneWay=true, Action="http://tempuri.org/IMediaServer/StreamingStateChanged")]
     void StreamingStateChanged(MELBETRA.NVR.Service.DeviceStreamInfo streamInfo);
+}
 }
 
 namespace MELBETRA.NVR.Service {
