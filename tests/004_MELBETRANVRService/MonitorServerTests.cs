@@ -63,6 +63,7 @@ namespace Tests.MonitorServer
                 host = new ServiceHost(Media);
                 host.AddServiceEndpoint(typeof(IMediaServer), new NetTcpBinding(SecurityMode.None), "net.tcp://127.0.0.1:8731/MediaServer");
                 host.Open();
+                System.Transactions.Transaction.Current = null; // Mono's ServiceHost.Open leaves one on this thread, which later MySQL connections trip on
                 socat = Process.Start(new ProcessStartInfo("socat", "pty,raw,echo=0,link=" + keypad + " pty,raw,echo=0,link=" + keypad + "_device") { UseShellExecute = false });
                 Assert.True(MonoService.WaitFor(() => File.Exists(keypad + "_device")));
                 var device = new StreamReader(new FileStream(keypad + "_device", FileMode.Open, FileAccess.Read));
@@ -82,6 +83,7 @@ namespace Tests.MonitorServer
             host = new ServiceHost(Media);
             host.AddServiceEndpoint(typeof(IMediaServer), new NetTcpBinding(SecurityMode.None), "net.tcp://127.0.0.1:8731/MediaServer");
             host.Open();
+            System.Transactions.Transaction.Current = null;
         }
 
         public bool Keypad(string line) { return MonoService.WaitFor(() => { lock (KeypadLines) return KeypadLines.Contains(line); }); }
