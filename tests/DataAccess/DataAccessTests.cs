@@ -11,7 +11,7 @@ namespace Tests.DataAccess
     // MySQL_DataAccess and db/avm600system.sql against the MariaDB of run-tests.sh (avm600system loaded from the file).
     public class DataAccessTests
     {
-        internal const string Server = "server=127.0.0.1;uid=root;pwd=YOUR_DB_PASSWORD;";
+        internal const string Server = "server=127.0.0.1;uid=root;pwd=YOUR_DB_PASSWORD;AutoEnlist=false;";
         readonly MySQL_DataAccess da = new MySQL_DataAccess();
 
         internal static void Exec(string db, string sql)
