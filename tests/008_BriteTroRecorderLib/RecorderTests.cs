@@ -141,8 +141,9 @@ namespace Tests.RecorderLib
                     new[] { "myTrigger", "myAddinTrigger", "myShutdownAddinTrigger" }.Select(n => trigger(n).StartTimeUtc.LocalDateTime));
                 Assert.Equal(TimeSpan.FromMinutes(15), trigger("myTrigger").RepeatInterval);
 
+                int logs = Logs(A); // the quarter-hour trigger itself may fire meanwhile
                 sched.TriggerJob(new JobKey("SchedulerRecorderJob")).Wait();
-                Assert.True(WaitFor(() => Logs(A) == 2));
+                Assert.True(WaitFor(() => Logs(A) > logs));
             }
             finally { rec.StopManualRecorder(true, true); }
             Assert.Equal(StreamingServerStates.Stopped, State(rec.lstRecorderStatusMrlId, rec.lstRecorderStatusChange, A));
