@@ -284,16 +284,16 @@ namespace MELBETRA.NVR.Service
 
                     StreamInfo theMedia; 
 
-                    // First() throws on no match, so a device whose MRL has no running stream
-                    // falls to the catch and the method returns null; this collection holds
-                    // full-size entries, scaledMediaStreamInfo the scaled ones.
+                    // The entries are keyed by the row's Sysid. First() throws on no match, so a
+                    // device with no entry falls to the catch and the method returns null; this
+                    // collection holds full-size entries, scaledMediaStreamInfo the scaled ones.
                     if (!flagScaled)
                         theMedia = mediaStreamInfo
-                                        .Where(p => p.Value.Value.MRL == avm800.SourceMRL)
+                                        .Where(p => p.Key == avm800.Sysid)
                                         .Select(p => p.Value).First().Value;
                     else
                         theMedia = scaledMediaStreamInfo
-                                        .Where(p => p.Value.Value.MRL == avm800.SourceMRL)
+                                        .Where(p => p.Key == avm800.Sysid)
                                         .Select(p => p.Value).First().Value;
 
                     retClass = new DeviceStreamInfo()

@@ -62,7 +62,7 @@ namespace Tests.MediaServer
     {
         const string Db = "server=127.0.0.1;uid=root;pwd=YOUR_DB_PASSWORD;database=avm600system;AutoEnlist=false";
 
-        static object Sql(string sql, params object[] args)
+        internal static object Sql(string sql, params object[] args)
         {
             using (var c = new MySqlConnection(Db))
             {
@@ -79,9 +79,10 @@ namespace Tests.MediaServer
             using (var camera = new CameraServer("admin", "pw"))
             {
                 camera.Start();
-                string device = "t003_" + camera.Port, mrl = "http://127.0.0.1:" + camera.Port + "/cgi-bin/user/Stream.cgi";
-                long sysId = Convert.ToInt64(Sql("INSERT INTO avmediaserver (DeviceId, FlagEnabled, SourceIp, SourcePort, SourceMRL, ScaledSourceCh) " +
-                    "VALUES (@0, 1, '127.0.0.1', @1, @2, NULL); SELECT LAST_INSERT_ID()", device, camera.Port, mrl));
+                // no SourceMRL, as the setup wizard writes the row: the media server builds the rtsp address
+                string device = "t003_" + camera.Port, mrl = "rtsp://admin:pw@127.0.0.1:" + camera.Port + "/1";
+                long sysId = Convert.ToInt64(Sql("INSERT INTO avmediaserver (DeviceId, FlagEnabled, SourceIp, SourcePort, SourceCh, SourceUserId, SourceUserPw, ScaledSourceCh) " +
+                    "VALUES (@0, 1, '127.0.0.1', @1, '1', 'admin', 'pw', NULL); SELECT LAST_INSERT_ID()", device, camera.Port));
                 Func<object> url = () => Sql("SELECT StreamingURL FROM avmediaserver WHERE SysId=@0", sysId);
                 try
                 {
