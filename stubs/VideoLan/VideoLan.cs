@@ -1,6 +1,7 @@
 // Plain stand-in for the VideoLan .NET wrapper of libvlc 1.x (VideoLanClient, VlcMedia, VlcMediaPlayer), which no
 // registry serves: it decodes nothing. A player opens its source (a local file must exist, a network source must
-// accept a TCP connection) and reports Opening, then Playing or Error, as libvlc does, on another thread. While
+// answer the first request of its scheme, an RTSP OPTIONS or an HTTP GET) on a thread of its own and reports Opening,
+// then Playing or Error, as libvlc does; a source that stays silent stays in Opening until the player stops. While
 // playing, an ":sout=#...standard{access=file,dst=F}" output writes F (a copy of a local source, else empty) and
 // an "access=http,...,dst=H:P" output answers HTTP GETs on H:P with an MPEG-TS header and a local source's bytes.
 using System;
@@ -73,6 +74,7 @@ namespace VideoLan
         string[] options = new string[0];
         VlcState state = VlcState.NothingSpecial;
         TcpListener listener;
+        TcpClient source;
         Task events = Task.FromResult(0);
         DateTime playedAt;
         long time;
@@ -101,23 +103,25 @@ namespace VideoLan
 
         public void Play()
         {
+            TcpClient client;
             lock (sync)
             {
                 if (mrl == null) throw new VLCException("No media loaded");
                 if (state == VlcState.Paused) { Set(VlcState.Playing); return; }
                 if (state == VlcState.Opening || state == VlcState.Playing) return;
                 Set(VlcState.Opening);
+                source = client = new TcpClient();
             }
-            ThreadPool.QueueUserWorkItem(_ =>
+            new Thread(() =>
             {
-                bool open = SourceOpens();
+                bool open = SourceOpens(client);
                 lock (sync)
                 {
-                    if (state != VlcState.Opening) return;
+                    if (state != VlcState.Opening || source != client) return;
                     if (open) { time = 0; try { StartOutput(); } catch (Exception) { open = false; } }
                     Set(open ? VlcState.Playing : VlcState.Error);
                 }
-            });
+            }) { IsBackground = true }.Start();
         }
 
         public void Pause()
@@ -151,14 +155,21 @@ namespace VideoLan
             if (h != null) events = events.ContinueWith(_ => h(this, new StateChangedEventArgs(newState)));
         }
 
-        bool SourceOpens()
+        bool SourceOpens(TcpClient client)
         {
             Uri uri;
             if (!Uri.TryCreate(mrl, UriKind.Absolute, out uri) || uri.IsFile) return File.Exists(uri != null ? uri.LocalPath : mrl);
             try
             {
-                using (var client = new TcpClient())
-                    return client.ConnectAsync(uri.Host, uri.Port).Wait(3000) && client.Connected;
+                using (client)
+                {
+                    client.Connect(uri.Host, uri.Port);
+                    byte[] request = Encoding.ASCII.GetBytes(uri.Scheme == "rtsp"
+                        ? "OPTIONS " + uri.GetComponents(UriComponents.HttpRequestUrl, UriFormat.UriEscaped) + " RTSP/1.0\r\nCSeq: 1\r\n\r\n"
+                        : "GET " + uri.PathAndQuery + " HTTP/1.0\r\nHost: " + uri.Authority + "\r\n\r\n");
+                    client.GetStream().Write(request, 0, request.Length);
+                    return client.GetStream().Read(new byte[1], 0, 1) > 0;
+                }
             }
             catch (Exception) { return false; }
         }
@@ -215,6 +226,8 @@ namespace VideoLan
         {
             if (listener != null) listener.Stop();
             listener = null;
+            if (source != null) source.Close();
+            source = null;
         }
     }
 

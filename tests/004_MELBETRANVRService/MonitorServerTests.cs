@@ -3,8 +3,11 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.ServiceModel;
 using System.Threading;
+using CameraStandIn;
 using MELBETRA.NVR.Service.Client;
 using Tests.MediaServer;
 using Xunit;
@@ -134,6 +137,49 @@ namespace Tests.MonitorServer
             Assert.True(0 <= get && get < stop && stop < play, string.Join(", ", c));
             Assert.DoesNotContain("GetStreamInfo cam8", c); // within its BufferingTimeout
             Assert.True(fixture.Keypad("ALIVE"));
+        }
+    }
+
+    /// <summary>
+    /// The monitor server beside the media server itself, its keypad a plain file.
+    /// </summary>
+    [Collection("MediaServerPort")]
+    public class MonitorAndMediaServerTests
+    {
+        [Fact]
+        public void AStreamWhoseSourceStaysSilent_IsStoppedAndPlayedAgain_AfterTheOpeningTimeout()
+        {
+            var source = new TcpListener(IPAddress.Loopback, 0); // takes connections and never answers
+            source.Start();
+            string keypad = Path.GetTempFileName(), mrl = "rtsp://127.0.0.1:" + ((IPEndPoint)source.LocalEndpoint).Port + "/1";
+            long sysId = 0;
+            using (var camera = new CameraServer("admin", "pw"))
+                try
+                {
+                    camera.Start();
+                    using (new MonoService("MELBETRA.NVR.Service.MediaServer.exe", 8731))
+                    using (new MonoService("MELBETRA.NVR.Service.MonitorServer.exe", 8732, keypad))
+                    {
+                        Assert.True(MonoService.WaitFor(() => File.ReadAllText(keypad).Contains("ALIVE"))); // subscribed and watching
+                        sysId = Convert.ToInt64(MediaServerTests.Sql("INSERT INTO avmediaserver (DeviceId, FlagEnabled, SourceIp, SourcePort, SourceMRL, ScaledSourceCh) " +
+                            "VALUES (@0, 1, '127.0.0.1', @1, @2, NULL); SELECT LAST_INSERT_ID()", "t004_" + camera.Port, camera.Port, mrl));
+                        var client = new MediaServerClient(new InstanceContext(new StateLog()), new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://127.0.0.1:8731/MediaServer"));
+                        Assert.True(client.PlayBySysId(sysId));
+                        client.Abort();
+
+                        Assert.True(MonoService.WaitFor(source.Pending));
+                        TcpClient first = source.AcceptTcpClient();
+                        first.ReceiveTimeout = 60000;
+                        Assert.StartsWith("OPTIONS rtsp://127.0.0.1:", new StreamReader(first.GetStream()).ReadToEnd()); // ends when stopped
+                        Assert.True(MonoService.WaitFor(source.Pending)); // played again
+                    }
+                }
+                finally
+                {
+                    MediaServerTests.Sql("DELETE FROM avmediaserver WHERE SysId=@0", sysId);
+                    source.Stop();
+                    File.Delete(keypad);
+                }
         }
     }
 }
