@@ -15,8 +15,8 @@ install_missing() {
   command -v mariadbd >/dev/null || need+=(mariadb-server)
   command -v xwininfo >/dev/null || need+=(x11-utils)
   command -v socat >/dev/null || need+=(socat)
-  [ -f /usr/lib/x86_64-linux-gnu/libXtst.so.6 ] || need+=(libxtst6)
-  [ -f /usr/lib/x86_64-linux-gnu/odbc/libmaodbc.so ] || need+=(unixodbc odbc-mariadb)
+  compgen -G '/usr/lib/*/libXtst.so.6' >/dev/null || need+=(libxtst6)
+  compgen -G '/usr/lib/*/odbc/libmaodbc.so' >/dev/null || need+=(unixodbc odbc-mariadb)
   if [ ${#need[@]} -gt 0 ]; then
     apt-get update -qq && DEBIAN_FRONTEND=noninteractive apt-get install -y -qq "${need[@]}" >/dev/null || exit 1
   fi

@@ -6,6 +6,7 @@ using System.AddIn.Hosting;
 using System.Collections.ObjectModel;
 using System.Data;
 using System.Drawing;
+using System.Diagnostics;
 using System.IO;
 using System.Windows.Forms;
 using DORSAZA.HostAddInViews;
@@ -71,10 +72,14 @@ namespace BriteTro.Utility
             if (tokens.Count > 0)
             {
                 player = tokens[0].Activate<IAddInControl>(AddInSecurityLevel.FullTrust);
-                Control ctl = player.GetControl();
-                ctl.Dock = DockStyle.Fill;
-                Controls.Add(ctl);
-                ctl.BringToFront();
+                try
+                {
+                    Control ctl = player.GetControl();
+                    ctl.Dock = DockStyle.Fill;
+                    Controls.Add(ctl);
+                    ctl.BringToFront();
+                }
+                catch (FileNotFoundException ex) { Debug.WriteLine(ex.Message); }   // no WPF (Mono): the add-in plays unseen
             }
         }
     }

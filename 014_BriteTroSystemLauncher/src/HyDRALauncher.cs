@@ -284,7 +284,7 @@ namespace BriteTro.SystemLauncher
         {
             Process p = new Process();
             p.StartInfo.FileName = String.Format("{0}.exe", strStartProcess_);
-            p.StartInfo.FileName = String.Format("{0}\\{1}.exe", strRootPath, strStartProcess_);
+            p.StartInfo.FileName = Path.Combine(strRootPath, strStartProcess_ + ".exe");
             p.Start();
         }
 
@@ -297,7 +297,7 @@ namespace BriteTro.SystemLauncher
             Process p = new Process();
             p.StartInfo.FileName = String.Format("{0}.exe", strStartProcess_);
             p.StartInfo.Arguments = strArg1;
-            p.StartInfo.FileName = String.Format("{0}\\{1}.exe", strRootPath, strStartProcess_);
+            p.StartInfo.FileName = Path.Combine(strRootPath, strStartProcess_ + ".exe");
             p.Start();
         }
 

@@ -1,6 +1,8 @@
 using System;
 using System.AddIn.Hosting;
 using System.Data;
+using System.Diagnostics;
+using System.IO;
 using System.Drawing;
 using System.Windows.Forms;
 using DORSAZA.HostAddInViews;
@@ -40,9 +42,13 @@ namespace BriteTro.MainControlPanel
             if (arrRows.Length == 0)
                 return;
             addIn = PanelCommon.ActivateCameraAddIn(out addInProc);
-            Control ctl = addIn.GetControl();
-            ctl.Dock = DockStyle.Fill;
-            Controls.Add(ctl);
+            try
+            {
+                Control ctl = addIn.GetControl();
+                ctl.Dock = DockStyle.Fill;
+                Controls.Add(ctl);
+            }
+            catch (FileNotFoundException ex) { Debug.WriteLine(ex.Message); }   // no WPF (Mono): the add-in plays unseen
             DataRow dr = arrRows[0];
             DateTime dtEnd = DateTime.Now;
             addIn.CGIDownloadPBOpen(0, dr["SourceUserId"].ToString(), dr["SourceUserPw"].ToString(), dr["SourceIp"].ToString(), Convert.ToInt32(dr["SourcePort"]),

@@ -62,14 +62,14 @@ namespace MELBETRA.NVR.Service.Client
     }
 
     /// <summary>
-    /// The states of 003's StreamingServerStates, which cross the wire by name.
+    /// The states of 003's StreamingServerStates, which cross the wire by name (the same names and values).
     /// </summary>
     public enum StreamingStates
     {
         NothingSpecial = 0, Opening = 1, Buffering = 2, Playing = 3, Paused = 4, Stopped = 5, Forward = 6, Backward = 7, Ended = 8, Error = 9,
-        StateNothingSpecial = 10, StateOpening = 11, StateStopped = 12, StateEnded = 13, StateError = 14, StateConnectionLost = 15,
-        StateNotStreaming = 16, EndReached = 17, Idle = 18, Starting = 19, Streaming = 20, Stopping = 21, Teardown = 22, Prepare = 23,
-        Record = 24, NULL = 25, Terminated = 26, Disconnected = 27, ConnectionError = 28
+        StateNothingSpecial = NothingSpecial, StateOpening = Opening, StateStopped = Stopped, StateEnded = Ended, StateError = Error, StateConnectionLost = Ended,
+        StateNotStreaming = NothingSpecial, EndReached = Ended, Idle = NothingSpecial, Starting = Opening, Streaming = 20, Stopping = Stopped, Teardown = Ended, Prepare = NothingSpecial,
+        Record = Playing, NULL = Stopped, Terminated = Ended, Disconnected = Ended, ConnectionError = Error
     }
 
     public class MediaServerClient : DuplexClientBase<IMediaServer>, IMediaServer

@@ -214,6 +214,7 @@ namespace Tests.MainGUI
             // EventMainGUI.exe 5, as the setup's OK starts it (a native stand-in: Mono names managed programs mono-sgen)
             File.Copy("/bin/sleep", Path.Combine(run, "EventMainGUI.exe"));
             Process monitor = Process.Start(Path.Combine(run, "EventMainGUI.exe"), "60");
+            Assert.True(SpinWait.SpinUntil(() => Process.GetProcessesByName("EventMainGUI").Length > 0, 5000)); // listed under its name once exec'd
             Click("stopMonitorToolStripMenuItem");
             Assert.True(monitor.WaitForExit(5000));
             Assert.Equal(DBNull.Value, da.GetInfoData("SELECT play_args FROM nvr_setting WHERE nvr_id = 5").Tables[0].Rows[0][0]);

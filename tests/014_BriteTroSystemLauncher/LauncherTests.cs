@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
 
@@ -14,13 +15,14 @@ namespace Tests.Launcher
         private readonly string app;
         private readonly string target = "wd" + Guid.NewGuid().ToString("N").Substring(0, 6);
         private Process launcher;
+        private readonly System.Text.StringBuilder output = new System.Text.StringBuilder();
 
         public LauncherTests()
         {
             app = Path.Combine(top, "app");
             Directory.CreateDirectory(Path.Combine(app, "logs"));
             string bin = Path.GetDirectoryName(typeof(BriteTro.SystemLauncher.HyDRALauncher).Assembly.Location);
-            foreach (string f in Directory.GetFiles(bin, "*.dll").Concat(new[] { Path.Combine(bin, "BriteTro.exe"), Path.Combine(bin, "ver.hydra") }))
+            foreach (string f in Directory.GetFiles(bin, "*.dll").Concat(new[] { Path.Combine(bin, "BriteTro.exe"), Path.Combine(bin, "ver.hydra"), Path.Combine(bin, "HyDRA_AdditionalArgs.hrd") }))
                 File.Copy(f, Path.Combine(app, Path.GetFileName(f)));
             File.WriteAllText(Path.Combine(app, "BriteTro.exe.config"),
                 File.ReadAllText(Path.Combine(bin, "BriteTro.exe.config")).Replace("BriteTro_Main", target));
@@ -29,9 +31,11 @@ namespace Tests.Launcher
 
         private void Start(string args)
         {
-            var psi = new ProcessStartInfo("mono", Path.Combine(app, "BriteTro.exe") + " " + args) { UseShellExecute = false, WorkingDirectory = top };
+            var psi = new ProcessStartInfo("mono", Path.Combine(app, "BriteTro.exe") + " " + args) { UseShellExecute = false, WorkingDirectory = top, RedirectStandardOutput = true };
             psi.EnvironmentVariables["MONO_IOMAP"] = "all";
             launcher = Process.Start(psi);
+            launcher.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); }; // the main program writes here too
+            launcher.BeginOutputReadLine();
         }
 
         private static bool WaitFor(Func<bool> condition)
@@ -75,6 +79,15 @@ namespace Tests.Launcher
             Assert.False(Directory.Exists(Path.Combine(app, "HyDRATemp")));
             string log = File.ReadAllText(Directory.GetFiles(Path.Combine(app, "logs"), "SystemLauncherMonitor_*.log").Single());
             Assert.Contains("Main Process is missing.", log);
+        }
+
+        [Fact]
+        public void WatchdogRestartsASuiteProgramAsShipped_WhichLoadsItsReferencesFromTheRunFolder()
+        {
+            // a suite program as the main program (it prints once NorreVio.Common.dll loads), the args file as shipped
+            File.Copy(Path.Combine(Path.GetDirectoryName(typeof(BriteTro.SystemLauncher.HyDRALauncher).Assembly.Location), "..", "..", "out", "NorreVioCommonExample.exe"), Path.Combine(app, target + ".exe"), true);
+            Start("true false true");
+            Assert.True(WaitFor(() => { lock (output) return Regex.Matches(output.ToString(), "device vs saved").Count >= 2; })); // started, gone, started again
         }
 
         private static string RunX(string file, string args)

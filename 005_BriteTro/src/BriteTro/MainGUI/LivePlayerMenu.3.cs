@@ -617,6 +617,8 @@ namespace BriteTro.MainGUI
         #region Login Setting
         private void menuStrip1_MouseDown(object sender, MouseEventArgs e)
         {
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                return; // user32 only
             ReleaseCapture();
             // Releasing the mouse capture and sending a non-client left button down with code 2
             // lets a drag on the menu strip move the borderless form.
@@ -828,7 +830,7 @@ namespace BriteTro.MainGUI
                 if (fmPow.ShowDialog() == DialogResult.OK)
                 {
                     psEventMonitor = new Process();
-                    psEventMonitor.StartInfo.FileName = System.Environment.CurrentDirectory + @"\EventMainGUI.exe";
+                    psEventMonitor.StartInfo.FileName = Path.Combine(System.Environment.CurrentDirectory, "EventMainGUI.exe");
                     psEventMonitor.StartInfo.Arguments = iPlayerId.ToString();
                     psEventMonitor.Start();
                     
