@@ -68,7 +68,7 @@ namespace MELBETRA.NVR.Service.Client
     {
         NothingSpecial = 0, Opening = 1, Buffering = 2, Playing = 3, Paused = 4, Stopped = 5, Forward = 6, Backward = 7, Ended = 8, Error = 9,
         StateNothingSpecial = NothingSpecial, StateOpening = Opening, StateStopped = Stopped, StateEnded = Ended, StateError = Error, StateConnectionLost = Ended,
-        StateNotStreaming = NothingSpecial, EndReached = Ended, Idle = NothingSpecial, Starting = Opening, Streaming = 20, Stopping = Stopped, Teardown = Ended, Prepare = NothingSpecial,
+        StateNotStreaming = NothingSpecial, EndReached = Ended, Idle = NothingSpecial, Starting = Opening, Streaming = 20, Stopping = 21, Teardown = Ended, Prepare = NothingSpecial,
         Record = Playing, NULL = Stopped, Terminated = Ended, Disconnected = Ended, ConnectionError = Error
     }
 

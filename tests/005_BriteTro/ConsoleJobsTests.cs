@@ -231,6 +231,37 @@ namespace Tests.MainGUI
             finally { da.UpdateInfoData("DELETE FROM system_hdddrive"); }
         }
 
+        // In media-server mode (ver3) the camera list shows the state 003 stores: a camera it cannot reach, one it has not played.
+        [Fact]
+        public void CameraListShowsTheStatesTheMediaServerStores()
+        {
+            Start();
+            form.bMediaServer_ = true;
+            foreach (StreamingServerStates state in new[] { StreamingServerStates.StateConnectionLost, StreamingServerStates.StateNotStreaming })
+            {
+                da.UpdateInfoData("UPDATE avmediaserver SET StreamingState = @p0 WHERE DeviceId = '9511'", (int)state);
+                Refresh();
+                Assert.Equal("Offline", Row(form.lvIpCameras, "Door")[2]);
+            }
+        }
+
+        // A mouse press on the menu bar (on Windows it lets a drag move the borderless form) opens the menu under it.
+        [Fact]
+        public void MenuBarOpensTheMenuUnderTheMouse()
+        {
+            Start();
+            var record = Field<ToolStripMenuItem>(form, "recordeToolStripMenuItem");
+            System.Drawing.Point p = Field<MenuStrip>(form, "msTool").PointToScreen(new System.Drawing.Point(record.Bounds.X + 10, record.Bounds.Y + 5));
+            Pump(() => false, 1);
+            IntPtr display = XOpenDisplay(null);
+            XTestFakeMotionEvent(display, -1, p.X, p.Y, 0);
+            XTestFakeButtonEvent(display, 1, true, 0);
+            XTestFakeButtonEvent(display, 1, false, 0);
+            XCloseDisplay(display);
+            try { Assert.True(Pump(() => record.DropDown.Visible)); }
+            finally { record.HideDropDown(); Pump(() => false, 1); }
+        }
+
         [DllImport("libX11.so.6")] static extern IntPtr XOpenDisplay(string display);
         [DllImport("libX11.so.6")] static extern int XCloseDisplay(IntPtr display);
         [DllImport("libXtst.so.6")] static extern int XTestFakeMotionEvent(IntPtr display, int screen, int x, int y, ulong delay);
