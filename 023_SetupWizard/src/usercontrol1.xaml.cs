@@ -246,10 +246,10 @@ namespace SetupWizard
                     int nvrCount;
                     CameraGroup temp = m_TemplateGetModelList[idx];
                     m_CGI.GetModel(temp.IP, temp.Port, temp.Account, temp.Password, out nvrInfo, out mode, out nvrCount);
-                    m_DB.GetModelName(nvrInfo, ref temp);
                     // Source channels are reset before classification, so a device whose type
-                    // changed does not keep an old channel.
+                    // changed does not keep an old channel; the model's paths then stand.
                     temp.CameraDB.SourceCh = temp.CameraDB.ScaledSourceCh = "";
+                    m_DB.GetModelName(nvrInfo, ref temp);
                     if(temp.CameraDB.IsNVR=="True")
                     {
                         // An NVR parent uses channel "/ch0". Its children are numbered from 1.

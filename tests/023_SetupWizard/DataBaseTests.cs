@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using CameraStandIn;
 using MySql.Data.MySqlClient;
 using SetupWizard;
 using Xunit;
@@ -103,6 +104,29 @@ namespace Tests.Wizard
             var other = new CameraGroup(new ManualDevice());
             Assert.False(db.GetModelName("NO-SUCH-PRODUCT", ref other));
             Assert.Equal("9", other.CameraDB.Groupid);
+        }
+
+        [Fact]
+        public void GetModelOfAHandAddedCameraSavesItWithTheStreamPathsOfItsModel()
+        {
+            // the steps of the wizard's m_ThreadeGeModel_DoWork for an IP camera (group IPCAM100 of the schema)
+            var temp = new CameraGroup(new ManualDevice { IP = "127.0.0.1", Password = "pw" });
+            using (var camera = new CameraServer("admin", "pw"))
+            {
+                camera.Start();
+                camera.Settings["Product-ID-Minor"] = "IPCAM100";
+                temp.Port = camera.Port.ToString();
+                string pid, mac;
+                int channels;
+                new CGIFunction().GetModel(temp.IP, temp.Port, temp.Account, temp.Password, out pid, out mac, out channels);
+                temp.CameraDB.SourceCh = temp.CameraDB.ScaledSourceCh = "";
+                Assert.True(db.GetModelName(pid, ref temp));
+                temp.IsGroupDevice = false;
+                Assert.True(db.SaveDevice(temp));
+                saved.Add(temp);
+            }
+            Assert.Equal(new[] { "live/h264|live/mpeg4" },
+                Rows("SELECT CONCAT(SourceCh, '|', ScaledSourceCh) FROM avmediaserver WHERE DeviceId = ?p0", temp.CameraDB.Deviceid));
         }
 
         private static LayoutContent Blocks(int n, params CameraData[] cams)
