@@ -9,7 +9,8 @@ namespace AVM600UserControl
     public partial class DeviceStatusMap_AVM600 : UserControl
     {
         /// <summary>
-        /// The layout is an empty Grid, so this control draws nothing.
+        /// Shows the hub slot (AVM600Dtatus) that is its DataContext: the reader's name, and
+        /// "Online" while it is online; nothing while no reader exists there.
         /// </summary>
         public DeviceStatusMap_AVM600()
         {
