@@ -16,26 +16,29 @@ namespace DORSAZA.AddInViews
         Backward = 7,
         Ended = 8,
         Error = 9,
-        // Names that other versions of this view use, each its own value (0..9 stay as stored).
-        StateNothingSpecial = 10,
-        StateOpening = 11,
-        StateStopped = 12,
-        StateEnded = 13,
-        StateError = 14,
-        StateConnectionLost = 15,
-        StateNotStreaming = 16,
-        EndReached = 17,
-        Idle = 18,
-        Starting = 19,
+        // Names that other versions of this view use. Each takes the value of the state it means, so what 003 stores is
+        // one of the ten above (a lost or idle connection shows as offline; 3 Record, 5 NULL and 0 Prepare as 005 reads
+        // them). Streaming and Stopping keep values of their own: 003 clears the scaled URL on Streaming, which Playing
+        // must not do, and leaves a Stopping stream alone when asked to play, which a Stopped one must not be.
+        StateNothingSpecial = NothingSpecial,
+        StateOpening = Opening,
+        StateStopped = Stopped,
+        StateEnded = Ended,
+        StateError = Error,
+        StateConnectionLost = Ended,
+        StateNotStreaming = NothingSpecial,
+        EndReached = Ended,
+        Idle = NothingSpecial,
+        Starting = Opening,
         Streaming = 20,
         Stopping = 21,
-        Teardown = 22,
-        Prepare = 23,
-        Record = 24,
-        NULL = 25,
-        Terminated = 26,
-        Disconnected = 27,
-        ConnectionError = 28,
+        Teardown = Ended,
+        Prepare = NothingSpecial,
+        Record = Playing,
+        NULL = Stopped,
+        Terminated = Ended,
+        Disconnected = Ended,
+        ConnectionError = Error,
     
     }
 }
