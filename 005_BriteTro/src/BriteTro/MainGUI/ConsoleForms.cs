@@ -1,5 +1,5 @@
 // The forms that the console opens, with the members it calls on them (live and event players, live setup, screen
-// preview, activation, card-reader panel, system setup, search wizard) and the OV channel receiver it feeds.
+// preview, activation, card-reader panel, system setup) and the OV channel receiver it feeds.
 using System;
 using System.AddIn.Hosting;
 using System.Collections.Generic;
@@ -221,13 +221,5 @@ namespace EasySetup
                 da.UpdateInfoData("INSERT INTO system_hdddrive (drive_rec_volume) VALUES (@p0)", oDrive.ToString());
             DialogResult = DialogResult.OK;
         }
-    }
-}
-
-namespace PlaybackWizardPlugin
-{
-    public class IncludeForm_Frame : Form
-    {
-        public IncludeForm_Frame(string[] arrArgs) { Text = arrArgs[1]; }
     }
 }

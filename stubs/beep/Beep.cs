@@ -1,0 +1,12 @@
+// Stands in for beep.exe, the PC speaker's helper program: the console's beep alerts (LivePlayerMenu.3.cs bwBeep_DoWork,
+// LivePlayerMenu.6.cs DoPlaySound) start it with one number, the beep's rate or frequency (Hz), once for each beep they
+// want. It beeps that and exits.
+using System;
+
+static class Beep
+{
+    static void Main(string[] args)
+    {
+        Console.Beep(int.Parse(args[0]), 300);
+    }
+}
