@@ -23,6 +23,7 @@ namespace Tests.MainGUI
     public class ConsoleJobsTests : IDisposable
     {
         static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
+        static readonly string Out = Path.GetFullPath(Path.Combine(Bin, "..", "..", "out"));
         readonly string run = Path.Combine(Path.GetTempPath(), "jobs-" + Guid.NewGuid().ToString("N").Substring(0, 8));
         readonly string folder = Environment.CurrentDirectory;
         readonly MySQL_DataAccess da = new MySQL_DataAccess();
@@ -37,7 +38,7 @@ namespace Tests.MainGUI
             Directory.CreateDirectory(Path.Combine(run, "logs"));
             foreach (string f in Directory.GetFiles(Bin, "*.dll").Concat(Directory.GetFiles(Bin, "BriteTro*.exe*")).Concat(new[] { Path.Combine(Bin, "ver.hydra") }))
                 File.Copy(f, Path.Combine(run, Path.GetFileName(f)));
-            Process.Start("ln", "-s " + Path.GetFullPath(Path.Combine(Bin, "..", "..", "out", "Pipeline")) + " " + Path.Combine(run, "Pipeline")).WaitForExit();
+            Process.Start("ln", "-s " + Path.Combine(Out, "Pipeline") + " " + Path.Combine(run, "Pipeline")).WaitForExit();
             Cleanup();
             da.AddInfoData("INSERT INTO avmediaserver (DeviceId, FlagEnabled, SourceIp, SourcePort, SourceCh, SourceUserId, SourceUserPw) VALUES ('9511', 1, '127.0.0.1', @p0, 'live/h264', 'admin', 'pw')", camera.Port);
             da.AddInfoData("INSERT INTO privilege_device (device_id, device_name) VALUES (9511, 'Door')");
@@ -99,14 +100,8 @@ namespace Tests.MainGUI
 
         static string Status(ListView lv, int tag) { return lv.Items.Cast<ListViewItem>().Single(i => (int)i.Tag == tag).SubItems[1].Text; }
 
-        // A companion tool that is here: a script that notes its arguments and waits.
-        string Tool(string name)
-        {
-            string path = Path.Combine(run, name + ".exe");
-            File.WriteAllText(path, "#!/bin/sh\necho \"$@\" > " + path + ".args\nexec sleep 60\n");
-            Process.Start("chmod", "+x " + path).WaitForExit();
-            return path + ".args";
-        }
+        // A companion tool that is here: its stand-in, as built into out/.
+        void Tool(string name) { File.Copy(Path.Combine(Out, name + ".exe"), Path.Combine(run, name + ".exe")); }
 
         void Configure(params string[] settings)
         {
@@ -280,6 +275,29 @@ namespace Tests.MainGUI
                 finally { console.Kill(); }
         }
 
+        // Sound mode (system_config alert_type 2), media-server mode (the camera's state is its row's StreamingState): the
+        // camera going offline plays its sound from the shipped Sound\Default once the monitoring runs (after StartService's
+        // 30 asks); a sound that does not load ends the console.
+        [Fact]
+        public void CameraGoingOfflinePlaysItsAlertSound()
+        {
+            Process.Start("cp", "-r " + Path.Combine(Out, "Sound") + " " + run).WaitForExit();
+            Configure("ver3=true");
+            da.UpdateInfoData("UPDATE avmediaserver SET StreamingState = 3 WHERE DeviceId = '9511'");
+            string log = Path.Combine(run, "logs", "buzz_" + DateTime.Now.ToString("yyyy-MM-dd") + ".log");
+            Func<Match> console = Appearing(@"(0x[0-9a-f]+) ""BriteTro \(Server Version\)""");
+            using (Process program = Run())
+                try
+                {
+                    Assert.True(Pump(() => console() != null, 30));
+                    da.UpdateInfoData("UPDATE avmediaserver SET StreamingState = 0 WHERE DeviceId = '9511'");
+                    Assert.True(Pump(() => File.Exists(log) && File.ReadAllText(log).Contains("End Buzz"), 90));
+                    Assert.Contains(@"\Sound\Default\CameraOfflineDetection.wav", File.ReadAllText(log));
+                    Assert.False(program.WaitForExit(3000));
+                }
+                finally { if (!program.HasExited) program.Kill(); }
+        }
+
         // Its web method client reads its endpoint from the console's config: the panel opens in a domain of that config.
         [Fact]
         public void PtzPanelOpens()
@@ -297,11 +315,11 @@ namespace Tests.MainGUI
         [Fact]
         public void CompanionToolsStartByName_AMissingOneFails()
         {
-            string args = Tool("SetupWizardPlugin");
+            Tool("SetupWizardPlugin");
+            Func<Match> wizard = Appearing(@"(0x[0-9a-f]+) ""MELBETRA Setup Wizard""[^""]*""http://127\.0\.0\.1/nvrWizard/""");
             Start();
             Click("setupToolStripMenuItem");
-            Assert.True(Pump(() => File.Exists(args)));
-            Assert.Equal("http://127.0.0.1/nvrWizard/ MELBETRA Setup Wizard\n", File.ReadAllText(args));
+            Assert.True(Pump(() => wizard() != null)); // its window: the title, showing the URL
             Assert.Equal("Starting", Status(form.lvOtherStatus, 1));
             Assert.Throws<System.ComponentModel.Win32Exception>(() => Click("cMSToolStripMenuItem")); // CMSWizardPlugin.exe is not here
         }
