@@ -39,6 +39,7 @@ namespace Tests.MainGUI
             foreach (string f in Directory.GetFiles(Bin, "*.dll").Concat(Directory.GetFiles(Bin, "BriteTro*.exe*")).Concat(new[] { Path.Combine(Bin, "ver.hydra") }))
                 File.Copy(f, Path.Combine(run, Path.GetFileName(f)));
             Process.Start("ln", "-s " + Path.Combine(Out, "Pipeline") + " " + Path.Combine(run, "Pipeline")).WaitForExit();
+            Process.Start("cp", "-r " + Path.Combine(Out, "Sound") + " " + run).WaitForExit();
             Cleanup();
             da.AddInfoData("INSERT INTO avmediaserver (DeviceId, FlagEnabled, SourceIp, SourcePort, SourceCh, SourceUserId, SourceUserPw) VALUES ('9511', 1, '127.0.0.1', @p0, 'live/h264', 'admin', 'pw')", camera.Port);
             da.AddInfoData("INSERT INTO privilege_device (device_id, device_name) VALUES (9511, 'Door')");
@@ -313,7 +314,6 @@ namespace Tests.MainGUI
         [Fact]
         public void CameraGoingOfflinePlaysItsAlertSound()
         {
-            Process.Start("cp", "-r " + Path.Combine(Out, "Sound") + " " + run).WaitForExit();
             Configure("ver3=true");
             da.UpdateInfoData("UPDATE avmediaserver SET StreamingState = 3 WHERE DeviceId = '9511'");
             string log = Path.Combine(run, "logs", "buzz_" + DateTime.Now.ToString("yyyy-MM-dd") + ".log");
