@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -53,9 +54,6 @@ namespace CameraStandIn
             }
             settings["Stream.Video.Resolution.NxN"] = "352x288,176x144";
             settings["Stream.Profile.Id"] = "2";
-            settings["Stream.Profile.Quality"] = "5";
-            settings["Stream.Profile.RateControl.FrameRateLimit"] = "15";
-            settings["Stream.Profile.RateControl.BitrateLimit"] = "512";
             settings["Stream.Profile.Resolution.Width"] = "352";
             settings["Stream.Profile.Resolution.Height"] = "288";
             settings["Media.Profiles.Profile2.VideoEncoderConfiguration.Quality"] = "5";
@@ -150,7 +148,7 @@ namespace CameraStandIn
                     Reply(ns, "200 OK", "", "0\nOK\n");
                 }
                 else if (path.EndsWith("/Stream.cgi") && action == "get")
-                    Reply(ns, "200 OK", "", Lines(k => k.StartsWith("Stream.")));
+                    Reply(ns, "200 OK", "", Lines(k => k.StartsWith("Stream.")) + ProfileLines());
                 else if (path.EndsWith("/Stream.cgi"))
                     StreamMjpeg(ns);
                 else
@@ -173,6 +171,25 @@ namespace CameraStandIn
                 return string.Concat(settings.Where(p => match(p.Key)).Select(p => p.Key + "=" + p.Value + "\n"));
         }
 
+        /// <summary>
+        /// The Media.Profiles.Profile&lt;Stream.Profile.Id&gt;.VideoEncoderConfiguration.* values that Config.cgi set
+        /// stored, as Stream.Profile.* lines; the quality as the panel lists it ("5.0").
+        /// </summary>
+        private string ProfileLines()
+        {
+            lock (settings)
+            {
+                string prefix = Profile();
+                return string.Concat(settings.Where(p => p.Key.StartsWith(prefix)).Select(p => "Stream.Profile." + p.Key.Substring(prefix.Length) + "=" +
+                    (p.Key.EndsWith(".Quality") ? double.Parse(p.Value, CultureInfo.InvariantCulture).ToString("0.0", CultureInfo.InvariantCulture) : p.Value) + "\n"));
+            }
+        }
+
+        private string Profile()
+        {
+            return "Media.Profiles.Profile" + settings["Stream.Profile.Id"].Trim() + ".VideoEncoderConfiguration.";
+        }
+
         private static void Reply(Stream s, string status, string headers, string body)
         {
             byte[] b = Encoding.UTF8.GetBytes(body);
@@ -189,7 +206,7 @@ namespace CameraStandIn
             {
                 w = int.Parse(settings["Stream.Profile.Resolution.Width"]);
                 h = int.Parse(settings["Stream.Profile.Resolution.Height"]);
-                fps = int.Parse(settings["Stream.Profile.RateControl.FrameRateLimit"]);
+                fps = int.Parse(settings[Profile() + "RateControl.FrameRateLimit"]);
             }
             byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: multipart/x-mixed-replace; boundary=frameboundary\r\nConnection: close\r\n\r\n");
             s.Write(head, 0, head.Length);

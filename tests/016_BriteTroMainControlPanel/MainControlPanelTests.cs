@@ -12,6 +12,7 @@ using System.Windows.Forms;
 using BriteTro.MainControlPanel;
 using CameraStandIn;
 using DORSAZA.HostAddInViews;
+using Jacksonsoft;
 using MELBETRA.NVRSystem.DataAccessLibrary;
 using Xunit;
 
@@ -141,6 +142,18 @@ namespace Tests.MainControlPanel
                 var refused = Assert.Throws<TargetInvocationException>(() => Call(form, "SetCameraMpeg4Info", "127.0.0.1", port, "admin", "bad", "Video.I0.Mpeg4.352x288.Quality=1", "Cam 1"));
                 Assert.IsType<WebException>(refused.InnerException);
                 Assert.Equal("3", camera.Settings["Video.I0.Mpeg4.352x288.Quality"]);
+
+                // An NVR channel: the sub stream's quality is selected in the panel's list, applied, and read back.
+                da.UpdateInfoData("UPDATE privilege_device SET device_group_id = 2 WHERE device_id = 9101");
+                form.DoGetAllDeviceList();
+                SetField(form, "strFocusCamera", "9101");
+                Call(form, "PrepareDeviceInfo");
+                var quality = (DomainUpDown)Field(form, "dudQuality");
+                Assert.Equal("5.0", quality.SelectedItem);
+                quality.SelectedItem = "3.0";
+                Call(form, "ApplyNVRStreamInfo", null, new WaitWindowEventArgs(null, new List<object> { "9101" }));
+                Call(form, "PrepareDeviceInfo");
+                Assert.Equal("3.0", quality.SelectedItem);
             }
         }
 
