@@ -17,9 +17,12 @@ install_missing() {
   command -v socat >/dev/null || need+=(socat)
   [ -f /usr/lib/x86_64-linux-gnu/libXtst.so.6 ] || need+=(libxtst6)
   [ -f /usr/lib/x86_64-linux-gnu/odbc/libmaodbc.so ] || need+=(unixodbc odbc-mariadb)
+  [ -f /usr/share/fonts/truetype/arphic/uming.ttc ] || need+=(fonts-arphic-uming)
   if [ ${#need[@]} -gt 0 ]; then
     apt-get update -qq && DEBIAN_FRONTEND=noninteractive apt-get install -y -qq "${need[@]}" >/dev/null || exit 1
   fi
+  # The panels' designer font PMingLiU is AR PL UMing here, a face made to its metrics.
+  [ -f /etc/fonts/conf.d/65-pmingliu.conf ] || printf '<?xml version="1.0"?>\n<!DOCTYPE fontconfig SYSTEM "fonts.dtd">\n<fontconfig><alias binding="same"><family>PMingLiU</family><prefer><family>AR PL UMing TW</family></prefer></alias></fontconfig>\n' > /etc/fonts/conf.d/65-pmingliu.conf
 }
 
 start_xvfb() {
