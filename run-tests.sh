@@ -1,11 +1,12 @@
 #!/usr/bin/env bash
 # Builds the suite into out/ and runs its tests under Mono, with Xvfb and MariaDB up.
 #   bash run-tests.sh            install what is missing, build, start services, run the tests
-#   bash run-tests.sh services   only start Xvfb and MariaDB (database avm600system loaded from db/)
+#   bash run-tests.sh services   only start Xvfb, MariaDB (database avm600system loaded from db/) and sshd
 set -u
 cd "$(dirname "$0")"
 ROOT=$(pwd)
 DB_PASSWORD=YOUR_DB_PASSWORD
+SSH_PORT=2222
 export MONO_IOMAP=all
 
 install_missing() {
@@ -17,6 +18,8 @@ install_missing() {
   command -v socat >/dev/null || need+=(socat)
   [ -f /usr/lib/x86_64-linux-gnu/libXtst.so.6 ] || need+=(libxtst6)
   [ -f /usr/lib/x86_64-linux-gnu/odbc/libmaodbc.so ] || need+=(unixodbc odbc-mariadb)
+  command -v plink >/dev/null || need+=(putty-tools)
+  [ -x /usr/sbin/sshd ] || need+=(openssh-server)
   [ -f /usr/share/fonts/truetype/arphic/uming.ttc ] || need+=(fonts-arphic-uming)
   if [ ${#need[@]} -gt 0 ]; then
     apt-get update -qq && DEBIAN_FRONTEND=noninteractive apt-get install -y -qq "${need[@]}" >/dev/null || exit 1
@@ -47,9 +50,21 @@ start_mariadb() {
   fi
 }
 
+# The SSH server 013's tunnels log in to (plink as MELBETRA with the password Forwarder holds), on 127.0.0.1:$SSH_PORT;
+# plink is made to know its host key once.
+start_sshd() {
+  id MELBETRA >/dev/null 2>&1 || { useradd -m MELBETRA && echo MELBETRA:SSH_PASSWORD_PLACEHOLDER | chpasswd; } || exit 1
+  if ! (exec 3<>/dev/tcp/127.0.0.1/$SSH_PORT) 2>/dev/null; then
+    mkdir -p /run/sshd
+    /usr/sbin/sshd -p "$SSH_PORT" -o ListenAddress=127.0.0.1 -o PasswordAuthentication=yes -o PidFile=/tmp/avm600-sshd.pid || exit 1
+  fi
+  echo y | plink -ssh -P "$SSH_PORT" -pw SSH_PASSWORD_PLACEHOLDER MELBETRA@127.0.0.1 exit >/dev/null 2>&1
+}
+
 install_missing
 start_xvfb
 start_mariadb
+start_sshd
 [ "${1:-}" = services ] && exit 0
 
 dotnet build AVM600Suite.slnx -nologo -v q -clp:ErrorsOnly || { echo "build failed"; exit 1; }

@@ -566,7 +566,7 @@ namespace BriteTro.MainControlPanel
             // Every process named plink is killed, not only ones started by this program.
             if (bIsUseSSH_)
             {
-                arrProcess = Process.GetProcesses();
+                arrProcess = Process.GetProcessesByName("plink");
                 for (int i = 0; i < arrProcess.Length; i++)
                 {
                     if (arrProcess[i].ProcessName == "plink")

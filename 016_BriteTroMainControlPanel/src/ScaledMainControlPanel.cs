@@ -602,7 +602,7 @@ namespace BriteTro.MainControlPanel
             // started.
             if (bIsUseSSH_)
             {
-                Process[] arrProcess = Process.GetProcesses();
+                Process[] arrProcess = Process.GetProcessesByName("plink");
                 for (int i = 0; i < arrProcess.Length; i++)
                 {
                     if (arrProcess[i].ProcessName == "plink")

@@ -6,6 +6,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -13,6 +14,7 @@ using BriteTro.MainControlPanel;
 using CameraStandIn;
 using DORSAZA.HostAddInViews;
 using Jacksonsoft;
+using MELBETRA.NVR.TUNNEL;
 using MELBETRA.NVRSystem.DataAccessLibrary;
 using Xunit;
 
@@ -154,6 +156,33 @@ namespace Tests.MainControlPanel
                 Call(form, "ApplyNVRStreamInfo", null, new WaitWindowEventArgs(null, new List<object> { "9101" }));
                 Call(form, "PrepareDeviceInfo");
                 Assert.Equal("3.0", quality.SelectedItem);
+            }
+        }
+
+        [Fact]
+        public void WithSshThePanelOpensTheCamerasThroughPlinkTunnelsAndClosingEndsThem()
+        {
+            // run-tests.sh services: sshd on 127.0.0.1:2222 with the account Forwarder logs in with. The cameras sit behind it as "localhost".
+            string plink = Path.Combine(Path.GetDirectoryName(typeof(Forwarder).Assembly.Location), "plink.exe");
+            File.Copy(Path.Combine(Out, "plink.exe"), plink, true);
+            da.AddInfoData("INSERT INTO remote_nvr_info VALUES (91, '127.0.0.1', 2222)");
+            da.UpdateInfoData("UPDATE avmediaserver SET SourceIp = 'localhost', NvrId = 91 WHERE DeviceId LIKE '910_'");
+            try
+            {
+                typeof(ListMainControlPanel).Assembly.GetType("BriteTro.MainControlPanel.PanelCommon").GetMethod("OpenTunnels").Invoke(null, new object[] { da });
+                var form = StartPanel();
+                DataRow cam1 = ((DataTable)Field(form, "dtCurrentDevice")).Rows.Find("9101");
+                Assert.Equal("127.0.0.1:14901", cam1["SourceIp"] + ":" + cam1["SourcePort"]);
+                Assert.Contains("Product-ID-Minor=IPCAM100", ((List<IAMCCtrlAddIn>)Field(form, "addIns")).Single().LiveInfo);
+                SetField(form, "bIsUseSSH_", true);
+                form.Close();
+                Assert.True(Pump(() => { try { new TcpClient("127.0.0.1", 14901).Close(); return false; } catch (SocketException) { return true; } }));
+            }
+            finally
+            {
+                new Forwarder().Stop("127.0.0.1", 2222);
+                File.Delete(plink);
+                da.UpdateInfoData("DELETE FROM remote_nvr_info WHERE nvr_id = 91");
             }
         }
 
