@@ -195,10 +195,7 @@ namespace BriteTro.MainControlPanel
         /// </summary>
         public static void DoShutDwonRebootMachine(bool bShutdown)
         {
-            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
-                Process.Start("shutdown", bShutdown ? "/s /t 0" : "/r /t 0");
-            else
-                Process.Start("shutdown", bShutdown ? "-h now" : "-r now");
+            Process.Start("shutdown", bShutdown ? "/s /t 0" : "/r /t 0");
         }
     }
 }
