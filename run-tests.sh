@@ -1,11 +1,12 @@
 #!/usr/bin/env bash
 # Builds the suite into out/ and runs its tests under Mono, with Xvfb and MariaDB up.
 #   bash run-tests.sh            install what is missing, build, start services, run the tests
-#   bash run-tests.sh services   only start Xvfb and MariaDB (database avm600system loaded from db/)
+#   bash run-tests.sh services   only start Xvfb, MariaDB (database avm600system loaded from db/) and sshd
 set -u
 cd "$(dirname "$0")"
 ROOT=$(pwd)
 DB_PASSWORD=YOUR_DB_PASSWORD
+SSH_PORT=2222
 export MONO_IOMAP=all
 
 install_missing() {
@@ -17,9 +18,14 @@ install_missing() {
   command -v socat >/dev/null || need+=(socat)
   compgen -G '/usr/lib/*/libXtst.so.6' >/dev/null || need+=(libxtst6)
   compgen -G '/usr/lib/*/odbc/libmaodbc.so' >/dev/null || need+=(unixodbc odbc-mariadb)
+  command -v plink >/dev/null || need+=(putty-tools)
+  [ -x /usr/sbin/sshd ] || need+=(openssh-server)
+  [ -f /usr/share/fonts/truetype/arphic/uming.ttc ] || need+=(fonts-arphic-uming)
   if [ ${#need[@]} -gt 0 ]; then
     apt-get update -qq && DEBIAN_FRONTEND=noninteractive apt-get install -y -qq "${need[@]}" >/dev/null || exit 1
   fi
+  # The panels' designer font PMingLiU is AR PL UMing here, a face made to its metrics.
+  [ -f /etc/fonts/conf.d/65-pmingliu.conf ] || printf '<?xml version="1.0"?>\n<!DOCTYPE fontconfig SYSTEM "fonts.dtd">\n<fontconfig><alias binding="same"><family>PMingLiU</family><prefer><family>AR PL UMing TW</family></prefer></alias></fontconfig>\n' > /etc/fonts/conf.d/65-pmingliu.conf
 }
 
 start_xvfb() {
@@ -44,9 +50,21 @@ start_mariadb() {
   fi
 }
 
+# The SSH server 013's tunnels log in to (plink as MELBETRA with the password Forwarder holds), on 127.0.0.1:$SSH_PORT;
+# plink is made to know its host key once.
+start_sshd() {
+  id MELBETRA >/dev/null 2>&1 || { useradd -m MELBETRA && echo MELBETRA:SSH_PASSWORD_PLACEHOLDER | chpasswd; } || exit 1
+  if ! (exec 3<>/dev/tcp/127.0.0.1/$SSH_PORT) 2>/dev/null; then
+    mkdir -p /run/sshd
+    /usr/sbin/sshd -p "$SSH_PORT" -o ListenAddress=127.0.0.1 -o PasswordAuthentication=yes -o PidFile=/tmp/avm600-sshd.pid || exit 1
+  fi
+  echo y | plink -ssh -P "$SSH_PORT" -pw SSH_PASSWORD_PLACEHOLDER MELBETRA@127.0.0.1 exit >/dev/null 2>&1
+}
+
 install_missing
 start_xvfb
 start_mariadb
+start_sshd
 [ "${1:-}" = services ] && exit 0
 
 dotnet build AVM600Suite.slnx -nologo -v q -clp:ErrorsOnly || { echo "build failed"; exit 1; }
