@@ -848,7 +848,7 @@ namespace BriteTro.MainGUI
 
         private void DoStopEventMonitor()
         {
-            Process[] psList = Process.GetProcesses();
+            Process[] psList = Process.GetProcessesByName("EventMainGUI"); // by name: under Mono a process that ends during a full scan throws on its name
             int psCount = 0;
             for (int i = 0; i < psList.Length; i++)
             {
