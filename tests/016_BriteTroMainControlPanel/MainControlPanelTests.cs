@@ -6,12 +6,15 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using BriteTro.MainControlPanel;
 using CameraStandIn;
 using DORSAZA.HostAddInViews;
+using Jacksonsoft;
+using MELBETRA.NVR.TUNNEL;
 using MELBETRA.NVRSystem.DataAccessLibrary;
 using Xunit;
 
@@ -141,6 +144,45 @@ namespace Tests.MainControlPanel
                 var refused = Assert.Throws<TargetInvocationException>(() => Call(form, "SetCameraMpeg4Info", "127.0.0.1", port, "admin", "bad", "Video.I0.Mpeg4.352x288.Quality=1", "Cam 1"));
                 Assert.IsType<WebException>(refused.InnerException);
                 Assert.Equal("3", camera.Settings["Video.I0.Mpeg4.352x288.Quality"]);
+
+                // An NVR channel: the sub stream's quality is selected in the panel's list, applied, and read back.
+                da.UpdateInfoData("UPDATE privilege_device SET device_group_id = 2 WHERE device_id = 9101");
+                form.DoGetAllDeviceList();
+                SetField(form, "strFocusCamera", "9101");
+                Call(form, "PrepareDeviceInfo");
+                var quality = (DomainUpDown)Field(form, "dudQuality");
+                Assert.Equal("5.0", quality.SelectedItem);
+                quality.SelectedItem = "3.0";
+                Call(form, "ApplyNVRStreamInfo", null, new WaitWindowEventArgs(null, new List<object> { "9101" }));
+                Call(form, "PrepareDeviceInfo");
+                Assert.Equal("3.0", quality.SelectedItem);
+            }
+        }
+
+        [Fact]
+        public void WithSshThePanelOpensTheCamerasThroughPlinkTunnelsAndClosingEndsThem()
+        {
+            // run-tests.sh services: sshd on 127.0.0.1:2222 with the account Forwarder logs in with. The cameras sit behind it as "localhost".
+            string plink = Path.Combine(Path.GetDirectoryName(typeof(Forwarder).Assembly.Location), "plink.exe");
+            File.Copy(Path.Combine(Out, "plink.exe"), plink, true);
+            da.AddInfoData("INSERT INTO remote_nvr_info VALUES (91, '127.0.0.1', 2222)");
+            da.UpdateInfoData("UPDATE avmediaserver SET SourceIp = 'localhost', NvrId = 91 WHERE DeviceId LIKE '910_'");
+            try
+            {
+                typeof(ListMainControlPanel).Assembly.GetType("BriteTro.MainControlPanel.PanelCommon").GetMethod("OpenTunnels").Invoke(null, new object[] { da });
+                var form = StartPanel();
+                DataRow cam1 = ((DataTable)Field(form, "dtCurrentDevice")).Rows.Find("9101");
+                Assert.Equal("127.0.0.1:14901", cam1["SourceIp"] + ":" + cam1["SourcePort"]);
+                Assert.Contains("Product-ID-Minor=IPCAM100", ((List<IAMCCtrlAddIn>)Field(form, "addIns")).Single().LiveInfo);
+                SetField(form, "bIsUseSSH_", true);
+                form.Close();
+                Assert.True(Pump(() => { try { new TcpClient("127.0.0.1", 14901).Close(); return false; } catch (SocketException) { return true; } }));
+            }
+            finally
+            {
+                new Forwarder().Stop("127.0.0.1", 2222);
+                File.Delete(plink);
+                da.UpdateInfoData("DELETE FROM remote_nvr_info WHERE nvr_id = 91");
             }
         }
 
