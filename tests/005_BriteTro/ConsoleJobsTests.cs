@@ -298,12 +298,17 @@ namespace Tests.MainGUI
                 {
                     Match button = null;
                     Assert.True(Pump(() => (button = upgrade()) != null, 30));
-                    IntPtr display = XOpenDisplay(null);
-                    XTestFakeMotionEvent(display, -1, int.Parse(button.Groups[2].Value) + 40, int.Parse(button.Groups[3].Value) + 11, 0);
-                    XTestFakeButtonEvent(display, 1, true, 0);
-                    XTestFakeButtonEvent(display, 1, false, 0);
-                    XCloseDisplay(display);
-                    Assert.True(Pump(() => message() != null)); // the launcher's message box: no flash disk here
+                    Match shown = null;
+                    for (int i = 0; i < 3 && shown == null; i++) // a press while the console still starts up may be lost
+                    {
+                        IntPtr display = XOpenDisplay(null);
+                        XTestFakeMotionEvent(display, -1, int.Parse(button.Groups[2].Value) + 40, int.Parse(button.Groups[3].Value) + 11, 0);
+                        XTestFakeButtonEvent(display, 1, true, 0);
+                        XTestFakeButtonEvent(display, 1, false, 0);
+                        XCloseDisplay(display);
+                        Pump(() => (shown = message()) != null, 10);
+                    }
+                    Assert.NotNull(shown); // the launcher's message box: no flash disk here
                 }
                 finally { console.Kill(); }
         }
