@@ -63,10 +63,7 @@ namespace Tests.MonitorServer
         {
             try
             {
-                host = new ServiceHost(Media);
-                host.AddServiceEndpoint(typeof(IMediaServer), new NetTcpBinding(SecurityMode.None), "net.tcp://127.0.0.1:8731/MediaServer");
-                host.Open();
-                System.Transactions.Transaction.Current = null; // Mono's ServiceHost.Open leaves one on this thread, which later MySQL connections trip on
+                OpenMedia();
                 socat = Process.Start(new ProcessStartInfo("socat", "pty,raw,echo=0,link=" + keypad + " pty,raw,echo=0,link=" + keypad + "_device") { UseShellExecute = false });
                 Assert.True(MonoService.WaitFor(() => File.Exists(keypad + "_device")));
                 var device = new StreamReader(new FileStream(keypad + "_device", FileMode.Open, FileAccess.Read));
@@ -80,13 +77,18 @@ namespace Tests.MonitorServer
             }
         }
 
-        public void RestartMedia()
+        void OpenMedia()
         {
-            host.Abort();
             host = new ServiceHost(Media);
             host.AddServiceEndpoint(typeof(IMediaServer), new NetTcpBinding(SecurityMode.None), "net.tcp://127.0.0.1:8731/MediaServer");
             host.Open();
-            System.Transactions.Transaction.Current = null;
+            System.Transactions.Transaction.Current = null; // Mono's ServiceHost.Open leaves one on this thread, which later MySQL connections trip on
+        }
+
+        public void RestartMedia()
+        {
+            host.Abort();
+            OpenMedia();
         }
 
         public bool Keypad(string line) { return MonoService.WaitFor(() => { lock (KeypadLines) return KeypadLines.Contains(line); }); }
