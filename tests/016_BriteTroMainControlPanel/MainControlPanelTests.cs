@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -125,6 +126,21 @@ namespace Tests.MainControlPanel
                 DataRow setting = da.GetInfoData("SELECT * FROM nvr_setting WHERE nvr_id = 91").Tables[0].Rows[0];
                 Assert.Equal(new object[] { "1", "0", 1 }, new object[] { setting["play_path"], setting["play_args"], setting["display_channels"] });
                 Assert.Equal(new[] { "9101" }, Mapping());
+            }
+        }
+
+        [Fact]
+        public void ScaledPanelKeepsItsBottomStripOnA1366x768Screen()
+        {
+            using (var form = new ScaledMainControlPanel(91))
+            {
+                form.SetLivePlayer();
+                form.Show();
+                Application.DoEvents();
+                var close = (Button)Field(form, "btnClose");
+                Rectangle onScreen = form.RectangleToClient(close.RectangleToScreen(close.ClientRectangle));
+                onScreen.Offset((1366 - form.Width) / 2, (768 - form.Height) / 2); // centred, as on a 1366x768 screen
+                Assert.True(new Rectangle(0, 0, 1366, 768).Contains(onScreen), onScreen.ToString());
             }
         }
 
