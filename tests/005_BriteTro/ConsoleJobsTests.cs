@@ -249,13 +249,19 @@ namespace Tests.MainGUI
             var record = Field<ToolStripMenuItem>(form, "recordeToolStripMenuItem");
             System.Drawing.Point p = Field<MenuStrip>(form, "msTool").PointToScreen(new System.Drawing.Point(record.Bounds.X + 10, record.Bounds.Y + 5));
             Pump(() => false, 1);
+            Click(p.X, p.Y);
+            try { Assert.True(Pump(() => record.DropDown.Visible)); }
+            finally { record.HideDropDown(); Pump(() => false, 1); }
+        }
+
+        // A real mouse press and release at (x, y) on the screen, through the X server's XTest extension.
+        static void Click(int x, int y)
+        {
             IntPtr display = XOpenDisplay(null);
-            XTestFakeMotionEvent(display, -1, p.X, p.Y, 0);
+            XTestFakeMotionEvent(display, -1, x, y, 0);
             XTestFakeButtonEvent(display, 1, true, 0);
             XTestFakeButtonEvent(display, 1, false, 0);
             XCloseDisplay(display);
-            try { Assert.True(Pump(() => record.DropDown.Visible)); }
-            finally { record.HideDropDown(); Pump(() => false, 1); }
         }
 
         [DllImport("libX11.so.6")] static extern IntPtr XOpenDisplay(string display);
@@ -301,11 +307,7 @@ namespace Tests.MainGUI
                     Match shown = null;
                     for (int i = 0; i < 3 && shown == null; i++) // a press while the console still starts up may be lost
                     {
-                        IntPtr display = XOpenDisplay(null);
-                        XTestFakeMotionEvent(display, -1, int.Parse(button.Groups[2].Value) + 40, int.Parse(button.Groups[3].Value) + 11, 0);
-                        XTestFakeButtonEvent(display, 1, true, 0);
-                        XTestFakeButtonEvent(display, 1, false, 0);
-                        XCloseDisplay(display);
+                        Click(int.Parse(button.Groups[2].Value) + 40, int.Parse(button.Groups[3].Value) + 11);
                         Pump(() => (shown = message()) != null, 10);
                     }
                     Assert.NotNull(shown); // the launcher's message box: no flash disk here
