@@ -41,9 +41,9 @@ namespace AVM600.RS232.Command
             m_Send.HubList = Device.HubList;
             m_Send.PortList = Device.PortList;
             m_Send.Data.Clear();
-            // Data is replaced by TagData itself, not copied, so the Clear above and anything done
-            // later to m_Send.Data affect the caller's list.
-            m_Send.Data = this.TagData;
+            // Data is replaced by a copy of TagData, so the Clear above and anything done
+            // later to m_Send.Data leave the caller's list untouched.
+            m_Send.Data = new List<byte>(this.TagData);
             m_Send.SetDataToRS232(rs232);
 
             // Replies other than 0x01/0x01 or 0x01/0x08 are read and ignored, and the loop keeps
