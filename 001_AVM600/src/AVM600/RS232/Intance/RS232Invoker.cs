@@ -33,9 +33,9 @@ namespace AVM600.RS232.Intance
         }
         public void AddRS232Command(RS232Command cmd)
         {
-            Mutex_Out.WaitOne();
+            Mutex_List.WaitOne();
             m_CommandList.Add(cmd);
-            Mutex_Out.ReleaseMutex();
+            Mutex_List.ReleaseMutex();
         }
         public void AddFirstRS232Command(RS232Command cmd)
         {
@@ -55,16 +55,22 @@ namespace AVM600.RS232.Intance
             {
                 Mutex_In.WaitOne();
             }
-            if (livecmd)
+            try
             {
-                a_RetThree = m_RS232Command_Live.Excute(ref m_RS232);
+                if (livecmd)
+                {
+                    a_RetThree = m_RS232Command_Live.Excute(ref m_RS232);
+                }
+                a_RetThree = Invoke_Excute(cmd);
             }
-            a_RetThree = Invoke_Excute(cmd);
-            if (cmd.RS232Return)
+            finally
             {
-                Mutex_In.ReleaseMutex();
+                if (cmd.RS232Return)
+                {
+                    Mutex_In.ReleaseMutex();
+                }
+                Mutex_Out.ReleaseMutex();
             }
-            Mutex_Out.ReleaseMutex();
             return a_RetThree;
         }
 
