@@ -340,7 +340,7 @@ namespace AVM600UserControl
                                 TimeSpan span = new TimeSpan(System.DateTime.Now.Ticks - m_LiveCommandLastTime.Ticks);
                                 if (span.Seconds > 5)
                                 {
-                                    this.Dispatcher.Invoke(new UpdateAllDeviceStatusDelegate(UpdateAllDeviceStatus), GetRS232StatusString(RS232State.Device_Err));
+                                    this.Dispatcher.BeginInvoke(new UpdateAllDeviceStatusDelegate(UpdateAllDeviceStatus), GetRS232StatusString(RS232State.Device_Err));
                                     break;
                                 }
                                 else
@@ -355,7 +355,7 @@ namespace AVM600UserControl
                         }
                         else
                         {
-                            this.Dispatcher.Invoke(new UpdateAllDeviceStatusDelegate(UpdateAllDeviceStatus), GetRS232StatusString(RS232State.RS232_ConnectErr));
+                            this.Dispatcher.BeginInvoke(new UpdateAllDeviceStatusDelegate(UpdateAllDeviceStatus), GetRS232StatusString(RS232State.RS232_ConnectErr));
                             break;
                         }
                     }
