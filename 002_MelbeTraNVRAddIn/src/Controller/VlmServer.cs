@@ -45,12 +45,10 @@ namespace MelbeTra.NVR.AddIn.Controller
       try
       {
         SendCommand("quit");
-        // State is reset only when the server has closed the socket.
-        if (!client.Connected)
-        {
-          flagLogon = false;
-          client = null;
-        }
+        // State is reset once quit has been sent, and the socket is closed.
+        client.Close();
+        flagLogon = false;
+        client = null;
       }
       catch (Exception ex)
       {
