@@ -46,6 +46,8 @@ namespace MelbeTra.NVR.AddIn {
 
         private string _tempFolder;
 
+        private bool _ownsDefaultConfig;
+
         /// <summary>
         /// One static lock shared by every instance, so all streaming servers in the AppDomain wait
         /// on each other.
@@ -98,21 +100,20 @@ namespace MelbeTra.NVR.AddIn {
         }
 
         /// <summary>
-        /// Called from the finalizer: it stops every stream and deletes the default config, then
-        /// the whole temp folder. That folder may be the system temp path when no custom folder was
-        /// given.
+        /// Called from the finalizer: it stops every stream and deletes the default config it
+        /// created, then the whole temp folder unless that folder is the system temp path.
         /// </summary>
         private void ReleaseStreamingServer(object sender, EventArgs e) {
             lock (syncRoot) {
                 try { this.StopById(null); } catch { }
                 try { this.items.Clear(); } catch { }
 
-                if (File.Exists(this.defaultConfigFile)) {
+                if (this._ownsDefaultConfig && File.Exists(this.defaultConfigFile)) {
                     File.Delete(this.defaultConfigFile);
                 }
 
                 try {
-                    if (Directory.Exists(_tempFolder)) {
+                    if (_tempFolder != Path.GetTempPath() && Directory.Exists(_tempFolder)) {
                         Directory.Delete(_tempFolder, true);
                     }
                 } catch { }
@@ -166,10 +167,10 @@ namespace MelbeTra.NVR.AddIn {
                 int value = 1000;
                 var config = Helper.GetMediaServerAppConfig();
                 if (config != null) {
-                    // The indexer returns null when the key "rtsp_caching" is missing, so reading
-                    // Value then throws; a value that cannot be parsed makes TryParse set the
+                    // The indexer returns null when the key "rtsp_caching" is missing, so the
+                    // default is kept then; a value that cannot be parsed makes TryParse set the
                     // result to 0.
-                    if (!string.IsNullOrEmpty(config.AppSettings.Settings["rtsp_caching"].Value)) {
+                    if (config.AppSettings.Settings["rtsp_caching"] != null && !string.IsNullOrEmpty(config.AppSettings.Settings["rtsp_caching"].Value)) {
                         int.TryParse(config.AppSettings.Settings["rtsp_caching"].Value, out value);
                     }
                 }
@@ -204,6 +205,7 @@ namespace MelbeTra.NVR.AddIn {
             // The shared default config is moved into the temp folder once and adjusted there; the
             // copies made for each stream inherit these settings.
             if (this.defaultConfigFile == null) {
+                this._ownsDefaultConfig = true;
                 this.defaultConfigFile = VLCConfigHelper.GetDefaultConfigFile();                
                 string fullPath = this.defaultConfigFile;
                 this.defaultConfigFile = Path.Combine(this._tempFolder, Path.GetFileNameWithoutExtension(this.defaultConfigFile));
@@ -308,9 +310,9 @@ namespace MelbeTra.NVR.AddIn {
                     try {
                         if (!this.items[itemId].vlcMediaPlayer.IsPlaying()) {
                             this.items[itemId].vlcMediaPlayer.Play();
-                            // The handler is attached again each time a stopped player is played,
-                            // so repeated Start calls can add more subscriptions to the same
-                            // player.
+                            // The handler is detached and attached again each time a stopped
+                            // player is played, so the player keeps a single subscription.
+                            this.items[itemId].vlcMediaPlayer.StateChanged -= this.vlcMediaPlayer_StateChanged;
                             this.items[itemId].vlcMediaPlayer.StateChanged += this.vlcMediaPlayer_StateChanged;
                         }
                     } catch {}

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using CameraStandIn;
 using DORSAZA.HostAddInViews;
@@ -75,6 +76,30 @@ namespace Tests.AddIn
                 Assert.Throws<WebException>(() => WebRequest.Create(url).GetResponse());
                 Directory.Delete(temp, true);
             }
+        }
+
+        [Fact]
+        public void StreamingServer_ReleasedAfterInitWithTheCallersConfig_KeepsThatFile()
+        {
+            string temp = TempFolder(), config = Path.Combine(TempFolder(), "vlcrc");
+            File.WriteAllText(config, "");
+
+            InitAndDrop(config, temp);
+            for (int i = 0; i < 20 && Directory.Exists(temp); i++)
+            {
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+            }
+
+            Assert.False(Directory.Exists(temp)); // released: the server's own temp folder is gone
+            Assert.True(File.Exists(config));
+            Directory.Delete(Path.GetDirectoryName(config), true);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static void InitAndDrop(string config, string temp)
+        {
+            Activate<IAddInStreamingServer>().Init(config, "127.0.0.1", false, temp);
         }
 
         [Fact]
