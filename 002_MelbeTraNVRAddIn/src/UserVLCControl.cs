@@ -277,7 +277,7 @@ namespace MelbeTra.NVR.AddIn
                     if (IsPlayerEnabled() && flagCheck)
                     {
                         if (vlcState == VlcState.Playing || vlcState == VlcState.Opening || vlcState == VlcState.Buffering || vlcState == VlcState.Stopped)
-                            VlcPlayer.Rate = defaultRate;
+                            VlcPlayer.Rate = value;
                     }
                     return null;
                 }), null);
