@@ -273,12 +273,13 @@ namespace MelbeTra.NVR.AddIn
                         this.vlcState = VlcState.NothingSpecial;
                         this.CurrentVideoPosition = 0;
                         Play();
-                        lock (this.flagProcessStop)
+                        lock (syncRoot)
                         {
                             this.flagProcessStop = false;
                         }
                     }
                     timerFfRewind.Stop();
+                    timerFfRewind.Elapsed -= new ElapsedEventHandler(timerFfRewind_Elapsed);
                     timerFfRewind.Elapsed += new ElapsedEventHandler(timerFfRewind_Elapsed);
                     speed = 1;
                 }
@@ -363,7 +364,7 @@ namespace MelbeTra.NVR.AddIn
         /// </summary>
         public void Stop()
         {
-            lock (this.flagProcessStop)
+            lock (syncRoot)
             {
                 if ((bool)this.flagProcessStop)
                     return;
@@ -375,18 +376,20 @@ namespace MelbeTra.NVR.AddIn
                 {
                     if (IsPlayerEnabled())
                     {
-                        this.Enabled = false;
+                        this.BeginInvoke(new MethodInvoker(delegate() { this.Enabled = false; }));
                         log.DebugFormat("UserVLCControl State={0} Check stop command", this.vlcState);
                         ThreadPool.QueueUserWorkItem(new WaitCallback(delegate(object ss)
                         {
                             if (Environment.OSVersion.Platform != PlatformID.Win32NT) return;
-                            log.DebugFormat("HWND={0:X8}", this.Handle.ToInt32());
+                            IntPtr hwnd = IntPtr.Zero;
+                            this.Invoke(new MethodInvoker(delegate() { hwnd = this.Handle; }));
+                            log.DebugFormat("HWND={0:X8}", hwnd.ToInt32());
                             UserVLCControl.WindowEnumDelegate childProc = new UserVLCControl.WindowEnumDelegate(WindowEnumProc);
-                            EnumChildWindows(this.Handle, childProc, 0);
+                            EnumChildWindows(hwnd, childProc, 0);
                         }));
                         VlcPlayer.Stop();
                         VlcPlayer.TimeChanged -= new EventHandler<TimeChangedEventArgs>(VlcPlayer_TimeChanged);
-                        this.Enabled = true;
+                        this.BeginInvoke(new MethodInvoker(delegate() { this.Enabled = true; }));
                     }
                     timerFfRewind.Stop();
                     timerFfRewind.Elapsed -= new ElapsedEventHandler(timerFfRewind_Elapsed);
