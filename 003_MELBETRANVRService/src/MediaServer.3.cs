@@ -152,6 +152,8 @@ namespace MELBETRA.NVR.Service
                                 addInServer.addinProc.KeepAlive = true;
                                 addInServer.addinProc.Start();
                                 addInServer.addinPid = addInServer.addinProc.ProcessId;
+                                try
+                                {
 
                                 // The add-in tokens are looked up once and cached. If none are
                                 // found, the throw below reaches the outer catch, and the method
@@ -171,6 +173,12 @@ namespace MELBETRA.NVR.Service
                                 addInServer.ScaledStreaming.Init(null, hostIP, flagVerboseLog, TempFolder);
                                 addInServer.ScaledStreaming.StreamingServerException += new EventHandler<StreamingServerExceptionEventArgs>(Streaming_StreamingServerException);
                                 addInServer.ScaledStreaming.StreamingStateChanged += new EventHandler<StreamingStateChangedEventArgs>(ScaledStreamingStateChanged);
+                                }
+                                catch
+                                {
+                                    addInServer.addinProc.Shutdown();
+                                    throw;
+                                }
 
                                 this.mediaList.Add((long)processIdx, addInServer);
                             }
@@ -203,10 +211,10 @@ namespace MELBETRA.NVR.Service
                             x.AddInProceIdx = (int)processIdx;
                             //設定Port
                             if (x.Port <= 0)
-                                x.Port = GetStreamingPort(this.mediaStreamInfo, 63000);
+                                x.Port = GetStreamingPort(this.scaledMediaStreamInfo, 63000);
                             else if (!Helper.CheckTcpPortAvailable(x.Port))
                             {
-                                x.Port = GetStreamingPort(this.mediaStreamInfo, 63000);
+                                x.Port = GetStreamingPort(this.scaledMediaStreamInfo, 63000);
                             }
                             this.scaledMediaStreamInfo[sysId] = x;
 
@@ -343,10 +351,10 @@ namespace MELBETRA.NVR.Service
                                         {
 
                                             if (sInfo.Port <= 0)
-                                                sInfo.Port = GetStreamingPort(this.mediaStreamInfo, 63000);
+                                                sInfo.Port = GetStreamingPort(this.scaledMediaStreamInfo, 63000);
                                             else if (!Helper.CheckTcpPortAvailable(sInfo.Port))
                                             {
-                                                sInfo.Port = GetStreamingPort(this.mediaStreamInfo, 63000);
+                                                sInfo.Port = GetStreamingPort(this.scaledMediaStreamInfo, 63000);
                                             }
                                             newPort = sInfo.Port;
                                             System.Diagnostics.Debug.WriteLine(string.Format("PlayBySysId() SysId={0} Scaled Streaming Unicast Port =>{1}, sInfo.Port={2}", media.Sysid, newPort, sInfo.Port));
