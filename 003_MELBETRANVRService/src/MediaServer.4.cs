@@ -286,8 +286,10 @@ namespace MELBETRA.NVR.Service
                                 }
 
                             }
-                            catch
+                            catch (Exception ex)
                             {
+                                _log.Error(String.Format("Startup GetHttpStreamingUrl [{0}]", m.DeviceId), ex);
+                                SetupRetryJob(Convert.ToString(m.Sysid));
                             }
 
                             // A scaled stream is set up only when the camera has a scaled channel.
@@ -385,7 +387,8 @@ namespace MELBETRA.NVR.Service
             stateChangeWorkItemGroup.QueueWorkItem(_ =>
             {
 
-                Thread.CurrentThread.Name = "StateChangeWorkItemGroup";
+                if (Thread.CurrentThread.Name == null)
+                    Thread.CurrentThread.Name = "StateChangeWorkItemGroup";
 
                 SetStreamingState(
                             args.ChangedState.ItemId,
@@ -473,7 +476,8 @@ namespace MELBETRA.NVR.Service
             stateChangeWorkItemGroup.QueueWorkItem(_ =>
             {
 
-                Thread.CurrentThread.Name = "StateChangeWorkItemGroup";
+                if (Thread.CurrentThread.Name == null)
+                    Thread.CurrentThread.Name = "StateChangeWorkItemGroup";
 
                 SetScaledStreamingState(
                             args.ChangedState.ItemId,
