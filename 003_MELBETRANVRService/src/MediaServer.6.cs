@@ -62,21 +62,15 @@ namespace MELBETRA.NVR.Service
                                 info.State = e.ChangedState.State;
                                 info.StateChangedTime = streaminfo.StatedChangedTime;
                                 info.Scaled = false;
-                                // Set by the first subscriber whose channel is Opened, and used to
-                                // keep every later subscriber from being notified for this event.
-                                bool First = false;
                                 List<IMediaServerEvents> list = new List<IMediaServerEvents>();
                                 foreach (KeyValuePair<IMediaServerEvents, IContextChannel> item in subscribers)
                                 {
                                     IMediaServerEvents subscriber = item.Key;
-                                    // Only the first subscriber whose channel is Opened gets the
-                                    // callback. Every other subscriber, including later open ones,
-                                    // goes on the removal list, so one event leaves at most one
-                                    // subscriber registered.
-                                    if (((ICommunicationObject)subscriber).State == CommunicationState.Opened && First == false)
+                                    // Every subscriber whose channel is Opened gets the callback.
+                                    // Subscribers whose channel is not Opened go on the removal list.
+                                    if (((ICommunicationObject)subscriber).State == CommunicationState.Opened)
                                     {
                                         Debug.WriteLine("ReSubscribe @  Stream Change " + ((ICommunicationObject)subscriber).State + ", RemoteAddress=" + item.Value.RemoteAddress.Uri.Host);
-                                        First = true;
                                         subscriber.StreamingStateChanged(info);
                                     }
                                     else

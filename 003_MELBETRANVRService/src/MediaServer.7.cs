@@ -65,18 +65,15 @@ namespace MELBETRA.NVR.Service
                                 DSI.State = args.ChangedState.State;
                                 DSI.StateChangedTime = si.StatedChangedTime;
                                 DSI.Scaled = true;
-                                bool IsReSubscribe = false;
                                 List<IMediaServerEvents> badList = new List<IMediaServerEvents>();
-                                // Only the first open subscriber receives the event; every other
-                                // subscriber, open or not, goes on the removal list, so at most
-                                // one subscriber is left after this loop.
+                                // Every open subscriber receives the event; subscribers whose
+                                // channel is not open go on the removal list.
                                 foreach (KeyValuePair<IMediaServerEvents, IContextChannel> ss in subscribers)
                                 {
                                     IMediaServerEvents Endpoint = ss.Key;
-                                    if (((ICommunicationObject)Endpoint).State == CommunicationState.Opened && !IsReSubscribe)
+                                    if (((ICommunicationObject)Endpoint).State == CommunicationState.Opened)
                                     {
                                         System.Diagnostics.Debug.WriteLine("ReSubscribe @ Scaled Stream Change " + ((ICommunicationObject)Endpoint).State + ", RemoteAddress=" + ss.Value.RemoteAddress.Uri.Host);
-                                        IsReSubscribe = true;
                                         Endpoint.StreamingStateChanged(DSI);
                                     }
                                     else
