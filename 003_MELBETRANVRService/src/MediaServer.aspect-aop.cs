@@ -127,7 +127,7 @@ namespace MELBETRA.NVR.Service
                 }
                 // Runs even when the full-stream section found nothing; the shared addInIdx is
                 // reassigned from the scaled entries.
-                if (scaledMediaStreamInfo.Count > 0)
+                if (scaledMediaStreamInfo.Count > 0 && scaledMediaStreamInfo.Any(filter.MatchesActiveEntryForPlay))
                 {
                     addInIdx = scaledMediaStreamInfo.Where(filter.MatchesActiveEntryForPlay).Select(GetAddInIndex).First();
                     if (mediaList[addInIdx].HasValue)
@@ -180,8 +180,9 @@ namespace MELBETRA.NVR.Service
                             _log.Error(string.Format("StopBySysId({0})#4  failed", sysId), ex);
                         }
                     }
-                    // The database reset sits inside the scaled-stream branch, so it runs only
-                    // when scaledMediaStreamInfo has entries.
+                }
+                    // The database reset runs whether or not a scaled entry exists for this
+                    // camera.
                     using (avm600systemEntities db = new avm600systemEntities(DBConnStr))
                     {
                         if (getVideoDeviceBySysId(db, sysId).Count() > 0)
@@ -209,7 +210,6 @@ namespace MELBETRA.NVR.Service
                             }
                         }
                     }
-                }
             }
             catch (Exception ex)
             {
