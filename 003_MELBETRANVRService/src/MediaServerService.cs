@@ -98,6 +98,7 @@ namespace MELBETRA.NVR.Service
                     Debug.WriteLine(ex.InnerException.StackTrace);
                     Debug.WriteLine(ex.InnerException.Source);
                 }
+                throw;
             }
         }
 
