@@ -366,7 +366,13 @@ namespace MELBETRA.NVR.Service
                 // calls never run while the dictionary is being enumerated.
                 List<long> lstLostStream = new List<long>(10);
 
-                foreach (KeyValuePair<long, DeviceStreamInfo> kvitem in streams)
+                List<KeyValuePair<long, DeviceStreamInfo>> snapshot;
+                lock (syncRoot)
+                {
+                    snapshot = streams.ToList();
+                }
+
+                foreach (KeyValuePair<long, DeviceStreamInfo> kvitem in snapshot)
                 {
                     // A stream counts as stuck when it has stayed in Opening longer than
                     // OpeningTimeout seconds or in Buffering longer than BufferingTimeout seconds;
@@ -375,7 +381,15 @@ namespace MELBETRA.NVR.Service
                     if (kvitem.Value.State == StreamingStates.Opening && (DateTime.Now.Subtract(kvitem.Value.StateChangedTime).TotalSeconds > OpeningTimeout) ||
                         (kvitem.Value.State == StreamingStates.Buffering && (DateTime.Now.Subtract(kvitem.Value.StateChangedTime).TotalSeconds > BufferingTimeout)))
                     {
-                        DeviceStreamInfo streamInfo = msc.GetStreamInfo(kvitem.Value.DeviceId, kvitem.Value.Scaled);
+                        DeviceStreamInfo streamInfo = null;
+                        try
+                        {
+                            streamInfo = msc.GetStreamInfo(kvitem.Value.DeviceId, kvitem.Value.Scaled);
+                        }
+                        catch (Exception exp)
+                        {
+                            log.Info(string.Format("MediaServer GetStreamInfo Faile SysId={0}", kvitem.Key), exp);
+                        }
 
                         // Only streams the media server still reports (a non-null info) are
                         // restarted; unknown ones are left in the table untouched.

@@ -15,8 +15,8 @@ using Xunit;
 namespace Tests.MonitorServer
 {
     /// <summary>
-    /// The media server (003) as the monitor server sees it: a stream that has been opening for five minutes, and one
-    /// that has just begun buffering.
+    /// The media server (003) as the monitor server sees it: a stream that has been opening for five minutes, one
+    /// that has just begun buffering, and one opening as long whose stream info the server fails to give.
     /// </summary>
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Multiple, UseSynchronizationContext = false)]
     public class MediaServerStandIn : IMediaServer
@@ -35,6 +35,7 @@ namespace Tests.MonitorServer
                 {
                     callback.StreamingStateChanged(new DeviceStreamInfo { SysId = 7, DeviceId = "cam7", State = StreamingStates.Opening, StateChangedTime = DateTime.Now.AddMinutes(-5) });
                     callback.StreamingStateChanged(new DeviceStreamInfo { SysId = 8, DeviceId = "cam8", State = StreamingStates.Buffering, StateChangedTime = DateTime.Now });
+                    callback.StreamingStateChanged(new DeviceStreamInfo { SysId = 9, DeviceId = "cam9", State = StreamingStates.Opening, StateChangedTime = DateTime.Now.AddMinutes(-5) });
                 }
                 catch (Exception) { } // the monitor server has gone
             });
@@ -42,7 +43,12 @@ namespace Tests.MonitorServer
         }
 
         public bool CheckDB() { return Log("CheckDB"); }
-        public DeviceStreamInfo GetStreamInfo(string deviceId, bool flagScaled) { Log("GetStreamInfo " + deviceId); return new DeviceStreamInfo { SysId = 7, DeviceId = deviceId }; }
+        public DeviceStreamInfo GetStreamInfo(string deviceId, bool flagScaled)
+        {
+            Log("GetStreamInfo " + deviceId);
+            if (deviceId == "cam9") throw new FaultException("no stream info for cam9");
+            return new DeviceStreamInfo { SysId = 7, DeviceId = deviceId };
+        }
         public bool StopBySysId(long sysId) { return Log("Stop " + sysId); }
         public bool PlayBySysId(long sysId) { return Log("Play " + sysId); }
     }
@@ -138,6 +144,7 @@ namespace Tests.MonitorServer
             int get = c.IndexOf("GetStreamInfo cam7"), stop = c.IndexOf("Stop 7"), play = c.IndexOf("Play 7");
             Assert.True(0 <= get && get < stop && stop < play, string.Join(", ", c));
             Assert.DoesNotContain("GetStreamInfo cam8", c); // within its BufferingTimeout
+            Assert.DoesNotContain("Stop 9", c); // its failed look-up is logged, and the check goes on
             Assert.True(fixture.Keypad("ALIVE"));
         }
     }
