@@ -64,6 +64,11 @@ namespace BriteTro
                 // moves on to the next camera.
                 try
                 {
+                    if (proxy.State == CommunicationState.Faulted)
+                    {
+                        proxy.Abort();
+                        proxy = new MediaServerClient(new InstanceContext(this));
+                    }
                     proxy.PlayByDeviceId(row["DeviceId"].ToString());
                 }
                 catch (Exception)
@@ -105,8 +110,13 @@ namespace BriteTro
                 try
                 {
                     Debug.WriteLine(string.Format("Try play Device -> {0}.", row["DeviceId"].ToString()));
-                    // Unlike StartMediaServer, this never rebuilds the proxy, so it needs the
+                    // Unlike StartMediaServer, this never creates a missing proxy, so it needs the
                     // proxy to exist already.
+                    if (proxy.State == CommunicationState.Faulted)
+                    {
+                        proxy.Abort();
+                        proxy = new MediaServerClient(new InstanceContext(this));
+                    }
                     proxy.PlayByDeviceId(row["DeviceId"].ToString());
                 }
                 catch (Exception e)
