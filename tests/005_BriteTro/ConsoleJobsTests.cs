@@ -216,6 +216,18 @@ namespace Tests.MainGUI
             Assert.Equal(DBNull.Value, da.GetInfoData("SELECT play_args FROM nvr_setting WHERE nvr_id = 5").Tables[0].Rows[0][0]);
         }
 
+        // The setup's LEFT JOIN keeps a camera that has no additional settings row; it is listed with its triggers unchecked.
+        [Fact]
+        public void EventSetupListsACameraWithoutAdditionalSettings()
+        {
+            da.UpdateInfoData("DELETE FROM privilege_device_additional WHERE device_id = 9511");
+            using (var setup = new EventSetup("5"))
+            {
+                var item = Field<GlacialComponents.Controls.GlacialList>(setup, "glCamera").Items.Single(i => i.SubItems[0].Tag.ToString() == "9511");
+                Assert.False(item.SubItems[3].Checked || item.SubItems[4].Checked);
+            }
+        }
+
         [Fact]
         public void SystemSetupAsksForTheOperatorAndSavesTheRecordDrives()
         {

@@ -113,13 +113,13 @@ namespace BriteTro.MainGUI
 
                 GLSubItem ColMotion = new GLSubItem();
                 ColMotion.ImageAlignment = HorizontalAlignment.Center;
-                // trigger_motion must hold a number. An empty value, such as a missing joined row,
-                // makes Convert.ToInt16 throw.
-                if (Convert.ToInt16(drTmp["trigger_motion"].ToString()) == 1)
+                // Only a trigger_motion of 1 checks the box. An empty value, such as a missing joined
+                // row, leaves it unchecked.
+                if (drTmp["trigger_motion"].ToString().Trim() == "1")
                     ColMotion.Checked = true;
                 
                 GLSubItem ColAlarm = new GLSubItem(); 
-                if (Convert.ToInt16(drTmp["trigger_alarm"].ToString()) == 1)
+                if (drTmp["trigger_alarm"].ToString().Trim() == "1")
                     ColAlarm.Checked = true;
 
                 // Order sets the column index: 0 name with check and device id tag, 1 IP, 2
@@ -232,6 +232,7 @@ namespace BriteTro.MainGUI
 
                         // Hidden rather than closed, so the caller can still read
                         // strSelectedMonitor and the result.
+                        this.strSelectedMonitor = this.cbMonitorList.SelectedIndex.ToString();
                         this.DialogResult = DialogResult.OK;
                         this.Hide();
                     }
