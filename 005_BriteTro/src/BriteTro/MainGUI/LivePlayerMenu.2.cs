@@ -560,7 +560,7 @@ namespace BriteTro.MainGUI
                         ServiceControl.WaitForStatus(ServiceControllerStatus.Running, timeout);
                     }
                 }
-                catch (ArgumentException ex)
+                catch (Exception ex)
                 {
                     Debug.WriteLine(ex.Message);
                     Debug.WriteLine(ex.Source);
@@ -914,6 +914,11 @@ namespace BriteTro.MainGUI
 
             // Each call replaces the player in slot iPlayerId - 1 with a new instance. iPlayerId
             // must be 1-based.
+            if (lstPlaybackPlayer[iPlayerId - 1] != null && !lstPlaybackPlayer[iPlayerId - 1].IsDisposed)
+            {
+                lstPlaybackPlayer[iPlayerId - 1].DoStopPlayback();
+                lstPlaybackPlayer[iPlayerId - 1].Close();
+            }
             lstPlaybackPlayer[iPlayerId - 1] = new PlaybackPlayer();
             lstPlaybackPlayer[iPlayerId - 1].DoStopPlayback();
             ControlLiveMenu(ePlaybackFormat, iPlayerId - 1, lstPlaybackMenu, "Play");
@@ -1111,7 +1116,10 @@ namespace BriteTro.MainGUI
                             {
                                 if (bwBeep.IsBusy) bwBeep.CancelAsync();
                                 if (!bwBeep.IsBusy)
+                                {
+                                    ePlayType = eSoundType;
                                     bwBeep.RunWorkerAsync();
+                                }
                             }
                             break;
                     }
