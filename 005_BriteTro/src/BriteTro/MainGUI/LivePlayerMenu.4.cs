@@ -115,6 +115,9 @@ namespace BriteTro.MainGUI
                 else
                 {
                     fmTimerRec.StopTimerRecorder(true, true);
+                    bIsTimerRecord_ = false;
+                    ControlUserCurrentStatus("record_info", "");
+                    ControlNormalStatus(lvRecorderStatus, 0, "Stopped", false);
                     MessgaeHandler("Disk space is not enough to record, please check.", "Alert!");
                 }
 
@@ -434,6 +437,9 @@ namespace BriteTro.MainGUI
                 else
                 {
                     fmRec.StopManualRecorder(true, true);
+                    bIsManualRecord_ = false;
+                    ControlUserCurrentStatus("record_info", "");
+                    ControlNormalStatus(lvRecorderStatus, 1, "Stopped", false);
                     MessgaeHandler("Disk space is not enough to record, please check.", "Alert!");
                 }
             }
