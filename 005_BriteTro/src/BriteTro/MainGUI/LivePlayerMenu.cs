@@ -578,10 +578,11 @@ namespace BriteTro.MainGUI
 
             try
             {
-                // The source is removed and then registered again on every write. This rebinds the
-                // source to HyDRALog on the local machine ("."). Creating or deleting an event
-                // source needs administrative rights.
-                if (System.Diagnostics.EventLog.SourceExists(strSource, strHost))
+                // The source is removed and registered again only when it is bound to another log.
+                // This rebinds the source to HyDRALog on the local machine ("."). Creating or
+                // deleting an event source needs administrative rights.
+                if (System.Diagnostics.EventLog.SourceExists(strSource, strHost)
+                    && System.Diagnostics.EventLog.LogNameFromSourceName(strSource, strHost) != strLogName)
                     System.Diagnostics.EventLog.DeleteEventSource(strSource, strHost);
             }
             catch (Exception exp)
@@ -592,9 +593,9 @@ namespace BriteTro.MainGUI
             finally
             {
                 // The source is created in the finally block, so it runs even when the existence
-                // check or the delete threw. If the source still exists at this point,
-                // CreateEventSource throws, and that exception goes to the caller.
-                System.Diagnostics.EventLog.CreateEventSource(strSource, strLogName, strHost);
+                // check or the delete threw. It is created only if it does not already exist.
+                if (!System.Diagnostics.EventLog.SourceExists(strSource, strHost))
+                    System.Diagnostics.EventLog.CreateEventSource(strSource, strLogName, strHost);
             }
 
             System.Diagnostics.EventLog el =
