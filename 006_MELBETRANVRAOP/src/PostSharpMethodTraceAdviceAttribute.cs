@@ -128,12 +128,15 @@ namespace MELBETRA.NVR.AOP
             // The first call for a given process and domain reconfigures log4net before the logger
             // is cached. Later calls reuse that logger whatever type is passed, so log output
             // carries the first caller's type name.
-            if (logs.ContainsKey(Helper.GetLoggerId()) == false)
+            lock (logs)
             {
-                ChangeLogFileName();
-                logs.Add(Helper.GetLoggerId(), LogManager.GetLogger(t));
+                if (logs.ContainsKey(Helper.GetLoggerId()) == false)
+                {
+                    ChangeLogFileName();
+                    logs.Add(Helper.GetLoggerId(), LogManager.GetLogger(t));
+                }
+                return logs[Helper.GetLoggerId()];
             }
-            return logs[Helper.GetLoggerId()];
         }
 
         /// <summary>
