@@ -145,6 +145,9 @@ namespace BriteTro.Recorder.Lib
 
                         if (strSourceIP != strPreIp_ || dtCurrentTime.ToString() != dtPreTime_.ToString() || strSourceCh != strPreCh_)
                         {
+                            strPreIp_ = strSourceIP;
+                            dtPreTime_ = dtCurrentTime;
+                            strPreCh_ = strSourceCh;
                             string strDeviceId = "";
                             strSql = String.Format("SELECT DeviceId FROM avmediaserver WHERE SourceIp = '{0}'", EscapeSqlLiteral(strSourceIP));
                             DataTable dt = da.GetInfoData(strSql).Tables[0];
@@ -426,7 +429,8 @@ namespace BriteTro.Recorder.Lib
                         }
                     }
 
-                    String strUpdateSql = String.Format("UPDATE av_status_log SET status_icon_path = '{0}' WHERE rowid='{1}'", strImageName.Replace("\\", "\\\\"), iLogRowId.ToString());
+                    String strLogTableName = drDeviceInfo["alarm_type"].ToString() == "5" ? "card_reader_trigger" : "av_status_log";
+                    String strUpdateSql = String.Format("UPDATE {2} SET status_icon_path = '{0}' WHERE rowid='{1}'", strImageName.Replace("\\", "\\\\"), iLogRowId.ToString(), strLogTableName);
                     da.UpdateInfoData(strUpdateSql);
                 }), new object[] { drImageDeviceInfo, iLogId, strRecPath });
         }
