@@ -310,6 +310,7 @@ namespace BriteTro.Recorder.Lib
                 if(Ex.Message.Contains("IPC PORT"))
                 {
                     iCurrentPrepareProgress--;
+                    StopManualRecorder(false, true);
                     GetAddInRecorder();
 
                         int iAddNowMins = (DateTime.Now.Hour * 60 + DateTime.Now.Minute) / 15;
@@ -366,6 +367,7 @@ namespace BriteTro.Recorder.Lib
                     {
                         AddInProcess oRecAddin = new AddInProcess();
                         oRecAddin.Start();
+                        lstTargetRecorderAddin.Add(oRecAddin);
                         Collection<AddInToken> recorderTokens = GetAddInTokens(typeof(IAddInRecorder));
                         // This assumes at least one add-in token exists; when the Pipeline folder
                         // has none, indexing throws and the catch below logs the failure.
@@ -373,7 +375,6 @@ namespace BriteTro.Recorder.Lib
                         (myRecorder as IAddInRecorder).RecorderException += new EventHandler<RecorderExceptionEventArgs>(recorder_RecorderException);                                                
                         (myRecorder as IAddInRecorder).OnStreamingStateChanged += new EventHandler<StreamingStateChangedEventArgs>(recorder_OnStreamingStateChanged);
                         myRecorder.Init(null, false, bRecorderLogger);                        
-                        lstTargetRecorderAddin.Add(oRecAddin);
                     }
                     catch (Exception Ex)
                     {
@@ -607,6 +608,8 @@ namespace BriteTro.Recorder.Lib
                 catch (Exception Ex)
                 {
                     Debug.WriteLine(Ex.Message);
+
+                    if (bIsManual && Ex.Message.EndsWith("not enough")) bIsFull = true;
 
                     StreamWriter sw = new StreamWriter(Environment.CurrentDirectory + "\\logs\\ErrorRecordStatus.log", true);
                     sw.WriteLine(String.Format("{0} -> {1}", DateTime.Now.ToString(), Ex.Message));
