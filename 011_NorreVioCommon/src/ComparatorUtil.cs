@@ -2,6 +2,7 @@ namespace NorreVio.Common
 {
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using System.Text;
 
     /// <summary>
@@ -29,11 +30,10 @@ namespace NorreVio.Common
             {
                 return true;
             }
-            // ToString() uses the current culture, so the decimal separator may not be "."; in
-            // that case LastIndexOf finds nothing, both lengths stay 0 and only exact-equality of
-            // the parsed values decides the result.
-            string f1Str = f1.ToString();
-            string f2Str = f2.ToString();
+            // ToString() and the parsing below use the invariant culture, so the decimal separator
+            // is always "." whatever the current culture is.
+            string f1Str = f1.ToString(CultureInfo.InvariantCulture);
+            string f2Str = f2.ToString(CultureInfo.InvariantCulture);
             // Digits after the last "." give the precision each value shows, e.g. "1.23456" has 5
             // and "1.23" has 2.
             int f1DotIndex = f1Str.LastIndexOf(".");
@@ -52,7 +52,7 @@ namespace NorreVio.Common
             {
                 // Same precision shown means no rounding applies, so the parsed strings must match
                 // exactly; 1.24 and 1.23 both show 2 digits and compare false.
-                return Convert.ToDouble(f1Str) == Convert.ToDouble(f2Str);
+                return Convert.ToDouble(f1Str, CultureInfo.InvariantCulture) == Convert.ToDouble(f2Str, CultureInfo.InvariantCulture);
             }
             else
             {
@@ -61,8 +61,8 @@ namespace NorreVio.Common
                 // Parsing the printed strings rather than widening the floats keeps the decimal
                 // digits as shown, so 1.23f becomes exactly 1.23 and not the nearby double the
                 // float holds.
-                d1 = Convert.ToDouble(f1Str);
-                d2 = Convert.ToDouble(f2Str);
+                d1 = Convert.ToDouble(f1Str, CultureInfo.InvariantCulture);
+                d2 = Convert.ToDouble(f2Str, CultureInfo.InvariantCulture);
                 double d1Round = d1;
                 double d2Round = d2;
                 // Only the value showing more digits is rounded, down to the other's digit count,
