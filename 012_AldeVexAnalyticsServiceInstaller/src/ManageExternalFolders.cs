@@ -93,6 +93,7 @@ namespace AldeVex.AnalyticsService.Installer.CustomActions
                                 // earlier in the list stay in the target, so a failed run can
                                 // leave a partial set.
                                 LogMsg("Required folder " + sourceFolder + " does not exist in installer package", EventLogEntryType.Error);
+                                Environment.ExitCode = 1;
                                 Cleanup();
                                 return;
                             }
@@ -102,6 +103,7 @@ namespace AldeVex.AnalyticsService.Installer.CustomActions
                             // The exception text is appended directly after the folder name, with
                             // no separator.
                             LogMsg("Error processing folder " + folder + ex.Message, EventLogEntryType.Error);
+                            Environment.ExitCode = 1;
                             Cleanup();
                             return;
                         }

@@ -49,8 +49,9 @@ namespace Tests.ManageExternalFolders
                 Main("copy|" + Path.Combine(root, "dst") + "|" + Path.Combine(root, "src"));
                 Assert.Equal(new[] { "apachewebserver" },
                     Array.ConvertAll(Directory.GetDirectories(Path.Combine(root, "dst")), Path.GetFileName));
+                Assert.Equal(1, Environment.ExitCode); // the installer sees the custom action fail
             }
-            finally { Directory.Delete(root, true); }
+            finally { Environment.ExitCode = 0; Directory.Delete(root, true); }
         }
     }
 }
