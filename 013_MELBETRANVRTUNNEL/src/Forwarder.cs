@@ -135,6 +135,8 @@ namespace MELBETRA.NVR.TUNNEL
                 lstMRE[mreKey].Set();  
                 myProcess.WaitForExit();
             }
+            else
+                lstMRE[mreKey].Set();
         }
 
         /// <summary>啟動 PLink 程式</summary> 
@@ -244,8 +246,18 @@ namespace MELBETRA.NVR.TUNNEL
 
                         else
                         {
-                            if (newTask == null)
-                                newTask = () => { this.PLink(dt2, serverIP, serverPort, key);};  
+                            key = $"{serverIP}_{serverPort}_{iCount - 1}";
+
+                            lock (syncObject)
+                            {
+                                if (Forwarder.lstMRE.ContainsKey(key))
+                                    Forwarder.lstMRE.Remove(key);
+
+                                Forwarder.lstMRE.Add(key, new ManualResetEvent(false));
+                            }
+
+                            string taskKey = key;
+                            newTask = () => { this.PLink(dt2, serverIP, serverPort, taskKey);};  
 
                             Thread t = new Thread(newTask);
   
