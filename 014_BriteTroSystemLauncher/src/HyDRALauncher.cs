@@ -498,7 +498,8 @@ namespace BriteTro.SystemLauncher
 
                 DirectoryInfo sourceDirectory = new DirectoryInfo(strSourceDir);
 
-                CopyDirectory(sourceDirectory, di);
+                if (sourceDirectory.Exists)
+                    CopyDirectory(sourceDirectory, di);
 
             }
 
