@@ -19,6 +19,7 @@ namespace BriteTro.SystemLauncher
             bool bNeedCheckUpdate = false;
             bool bNeedCreateHyDRA = true;
 
+            Directory.CreateDirectory(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location) + "\\logs");
             StreamWriter sw = new StreamWriter(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location) + String.Format("\\logs\\SystemLauncherError_{0}.log", DateTime.Now.ToString("yyyy-MM-dd")), true);
             try
             {
