@@ -354,7 +354,8 @@ namespace BriteTro.MainControlPanel
                     }
                     else
                     {
-                        addIns[iPreAudioOnOCXId].AudioOff(iPreAudioOnChanmel);
+                        if (iPreAudioOnOCXId >= 0)
+                            addIns[iPreAudioOnOCXId].AudioOff(iPreAudioOnChanmel);
                         addIns[iOcxId].AudioOn(iChannel);
                         addIns[iOcxId].SetFocusRectFlag(0);
                         iPreAudioOnOCXId = iOcxId;
@@ -674,7 +675,7 @@ namespace BriteTro.MainControlPanel
             {
                 if (arrLines[i].StartsWith("Video.I0.Mpeg4.ResolutionList"))
                 {
-                    arrResInfo = arrLines[i].Split('=')[1].Split(';');
+                    arrResInfo = arrLines[i].Trim().Split('=')[1].Split(';');
                     break;
                 }
             }
