@@ -121,6 +121,7 @@ namespace BriteTro.MainControlPanel
             if (currentSelectedDeviceIndex != "0")
             {
                 string strSqlCommand = "";
+                strApplyErrorMsg = "";
                 #region Video Panel
 
                 if (gbVideoInfo.Visible)
@@ -210,9 +211,9 @@ namespace BriteTro.MainControlPanel
             // A reply whose first line is "0" or whose second line is "OK" counts as success.
             // Otherwise the device name is appended to strApplyErrorMsg, which btnApply_Click
             // reports.
-            if (arrResults[0] != "0" && arrResults[1] != "OK")
+            if (arrResults[0] != "0" && (arrResults.Length < 2 || arrResults[1] != "OK"))
             {
-                strApplyErrorMsg += string.Format("{0}", strDeviceName);
+                strApplyErrorMsg += string.Format(strApplyErrorMsg == "" ? "{0}" : ", {0}", strDeviceName);
 
             }
         }
