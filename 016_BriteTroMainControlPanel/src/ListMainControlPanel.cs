@@ -490,13 +490,11 @@ namespace BriteTro.MainControlPanel
                     addIns[Convert.ToInt32(strPosKey[0])].SaveCurrentImage(strFolder, 1);
                 }
             }
-            int iCount = 0;
             for (int i = 0; i < arrLiveType.Length; i++)
             {
                 if (arrLiveType[i] != "1")
                 {
-                    addIns[iCount].SetScaleView(Convert.ToInt32(arrPlayArgs[i]));
-                    iCount++;
+                    addIns[i].SetScaleView(Convert.ToInt32(arrPlayArgs[i]));
                 }
             }
             return bResult;
@@ -915,6 +913,7 @@ namespace BriteTro.MainControlPanel
                     ThreadPool.QueueUserWorkItem(DoPrepareMixedAddIns);                    
                     UIThreadWork(this, delegate
                     {
+                        DoPrepareDeviceList();
                         //* Prepare play list
                         dtCurrentDevice.Columns.Add("play_order", System.Type.GetType("System.Int32"));
                         DataRow drNow;
@@ -938,7 +937,6 @@ namespace BriteTro.MainControlPanel
                         }
                         dtCurrentDevice.DefaultView.Sort = "play_order ASC";
 
-                        DoPrepareDeviceList();
                         PrepareCameraDirectList();
                         DoAutoLoadLivePlay();
                         AniPictureBox.Stop();
@@ -966,6 +964,7 @@ namespace BriteTro.MainControlPanel
                 ThreadPool.QueueUserWorkItem(DoPrepareMixedAddIns);                
                 UIThreadWork(this, delegate
                 {
+                    DoPrepareDeviceList();
                     //* Prepare play list
                     dtCurrentDevice.Columns.Add("play_order", System.Type.GetType("System.Int32"));
                     DataRow drNow;
@@ -987,7 +986,6 @@ namespace BriteTro.MainControlPanel
                     }
                     dtCurrentDevice.DefaultView.Sort = "play_order ASC";
 
-                    DoPrepareDeviceList();
                     PrepareCameraDirectList();
                     DoAutoLoadLivePlay();
                     AniPictureBox.Stop();
