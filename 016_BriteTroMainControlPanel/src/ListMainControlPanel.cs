@@ -289,7 +289,7 @@ namespace BriteTro.MainControlPanel
                                         targetOcx.SetFocusRectFlag(0);
                                     }
                                     targetOcx.AudioOff(iTargetChannel);
-                                    if (Convert.ToInt32(drPlay["is_NVR"]) == 0)
+                                    if (Convert.ToInt32(drPlay["is_NVR"]) == 1)
                                     {   
                                         targetOcx.InitDeviceCmd(iTargetChannel, string.Format("device=SLAVE&channel={0}", iChannels.ToString()));
                                     }

@@ -295,7 +295,7 @@ namespace BriteTro.MainControlPanel
 
                                 addin.AudioOff(iTargetChannel);
 
-                                if (Convert.ToInt32(dr["is_NVR"]) == 0)
+                                if (Convert.ToInt32(dr["is_NVR"]) == 1)
                                 {
                                     addin.InitDeviceCmd(iTargetChannel, String.Format("device={0}&channel={1}", "SLAVE", iSourceCh.ToString()));
                                 }
