@@ -188,7 +188,6 @@ namespace AldeVex.Integration.Video
         private void asyncSource_VideoSourceError(object sender, VideoSourceErrorEventArgs eventArgs)
         {
             log.Error("Error receiving stream. Error: \n" + eventArgs.Description);
-            throw new Exception("Error receiving stream.");
         }
 
         public int FillSampleCB(IMediaSample sample)
@@ -281,7 +280,8 @@ namespace AldeVex.Integration.Video
                 // generate the new index to be the opposite of the current index
                 newFrameIndex = (mReadIndex ^ 1);
                 var newFlaggedBitmap = new FlaggedBitmap(eventArgs.Frame);
-                // The replaced FlaggedBitmap is not disposed here.
+                // The replaced FlaggedBitmap is disposed before the slot is overwritten.
+                mDoubleBufferedBitmaps[newFrameIndex].Dispose();
                 mDoubleBufferedBitmaps[newFrameIndex] = newFlaggedBitmap;
                 
                 mReadIndex = newFrameIndex;
