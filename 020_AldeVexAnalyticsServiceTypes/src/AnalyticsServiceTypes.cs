@@ -184,8 +184,9 @@ namespace AldeVex.AnalyticsService.Types
 			get
 			{
 				List<Guid> result = new List<Guid>();
-				// Throws NullReferenceException when no ChannelType elements were deserialized,
+				// Returns an empty list when no ChannelType elements were deserialized,
 				// since the array is then null.
+				if (mChannelTypes != null)
 				foreach (ChannelType ch in mChannelTypes)
 				{
 					result.Add(ch.IDEx);
