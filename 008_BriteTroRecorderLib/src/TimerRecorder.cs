@@ -578,7 +578,9 @@ namespace BriteTro.Recorder.Lib
                 // 判斷該Camera有無開啟錄影
                 string strScheduleId = drMediaInfo["record_on"].ToString();
                 string strGetDataCmd = string.Format("SELECT {0} FROM av_recording_schedule WHERE schedule_id = '{1}'", strDayOfWeek, EscapeSqlValue(strScheduleId));
-                string strSchedule = da.GetInfoData(strGetDataCmd).Tables[0].Rows[0][0].ToString();
+                DataTable dtSchedule = da.GetInfoData(strGetDataCmd).Tables[0];
+                if (dtSchedule.Rows.Count == 0) continue;
+                string strSchedule = dtSchedule.Rows[0][0].ToString();
                 string[] arrSchedules = strSchedule.Split(',');
                 if (arrSchedules[iCurrentSlot % 96] == "1")
                 {

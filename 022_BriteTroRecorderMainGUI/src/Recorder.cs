@@ -313,8 +313,9 @@ namespace BriteTro.RecorderMainGUI
                             var DayCreateTime = from DayDir in sDirDay
                                                 orderby new DirectoryInfo(DayDir).CreationTime
                                                 select DayDir;//結果排序，有小至大 
-                            // An empty month folder makes First() throw. That error is logged and
+                            // An empty month folder is skipped. Other errors are logged and
                             // rethrown, ending the pass for all remaining cameras.
+                            if (!DayCreateTime.Any()) continue;
                             try
                             {
                                 Debug.WriteLine("Deleting Folder : " + DayCreateTime.First().ToString());

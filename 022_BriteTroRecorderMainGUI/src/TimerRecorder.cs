@@ -240,9 +240,11 @@ namespace BriteTro.RecorderMainGUI
                 // are both doubled.
                 sSchedule = string.Format("SELECT {0} FROM av_recording_schedule WHERE schedule_id = '{1}'", sToday, sSchId.Replace("\\", "\\\\").Replace("'", "''"));
                 // This expects one row whose day column holds comma-separated flags, one per
-                // quarter hour, and no row makes Rows[0] throw. For example, "0,0,1" queues only
+                // quarter hour, and a camera with no row is skipped. For example, "0,0,1" queues only
                 // 00:30 to 00:45.
-                sScheduleList = da.GetInfoData(sSchedule).Tables[0].Rows[0][0].ToString().Split(new char[] { ',' }); ;
+                DataTable dtSchedule = da.GetInfoData(sSchedule).Tables[0];
+                if (dtSchedule.Rows.Count == 0) continue;
+                sScheduleList = dtSchedule.Rows[0][0].ToString().Split(new char[] { ',' }); ;
 
                 // A list shorter than 96 entries ends the day early, and a non-numeric entry makes
                 // Convert.ToInt16 throw.
@@ -302,8 +304,9 @@ namespace BriteTro.RecorderMainGUI
                             var DayCreateTime = from DayDir in sDirDay
                                                 orderby new DirectoryInfo(DayDir).CreationTime
                                                 select DayDir;//結果排序，有小至大 
-                            // An empty month folder makes First() throw. The error is logged and
+                            // An empty month folder is skipped. Other errors are logged and
                             // rethrown, ending the pass.
+                            if (!DayCreateTime.Any()) continue;
                             try
                             {
                                 Directory.Delete(DayCreateTime.First(), true);

@@ -167,6 +167,8 @@ namespace Tests.RecorderLib
                 int slot = (int)DateTime.Now.TimeOfDay.TotalMinutes / 15 + 1;
                 string day = DateTime.Today.AddDays(slot / 96).DayOfWeek.ToString().ToLower().Substring(0, 3);
                 Sql("UPDATE av_recording_schedule SET " + day + "=@p0 WHERE schedule_id=8800", Flags(slot % 96));
+                // B, listed before C, now points at recording info that does not exist, so it has no schedule row.
+                Sql("UPDATE privilege_device_additional SET recording_id=8899 WHERE device_id=@p0", B);
                 rec.GetAddInRecorder();
                 rec.DoSchedule(0, false);
                 rec.StopTimerRecorder(false, true);
