@@ -37,8 +37,8 @@ namespace SetupWizard
         /// <param name="e"></param>
         private void CameraList_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            // Handles single-item Add and Remove only. Clear, Replace and Move leave SelectCount
-            // and subscriptions untouched.
+            // Handles single-item Add and Remove, and resets SelectCount on Clear. Replace and Move
+            // leave SelectCount and subscriptions untouched.
             switch (e.Action)
             {
                 case NotifyCollectionChangedAction.Add:
@@ -55,11 +55,14 @@ namespace SetupWizard
                         // Removing with a new delegate instance works because delegate removal
                         // matches by target and method.
                         oo.OnSelected -= new CameraGroup.SeletcedDelegate(oo_OnSelected);
-                        if (this.SelectCount > 0)
+                        if (oo.Selected && this.SelectCount > 0)
                         {
                             this.SelectCount--;
                         }
                     }
+                    break;
+                case NotifyCollectionChangedAction.Reset:
+                    this.SelectCount = 0;
                     break;
             }
         }
