@@ -193,7 +193,7 @@ namespace SetupWizard
                 string sqlstr = "select * from privilege_device_group  where device_group_name =?device_group_name";
                 MySqlCommand cmd = new MySqlCommand(sqlstr, m_DB);
                 MySqlParameter[] parameters = new MySqlParameter[1];
-                parameters[0] = new MySqlParameter("?device_group_name", MySqlDbType.VarChar, 4);
+                parameters[0] = new MySqlParameter("?device_group_name", MySqlDbType.VarChar);
                 parameters[0].Value = productid;
                 cmd.Parameters.AddRange(parameters);
 
