@@ -230,6 +230,11 @@ namespace SetupWizard
             // TempList simply contribute nothing.
             m_TemplateGetModel_NVRList.Clear();
             DeviceConfigui.ListBusy.Busy(false, "Please Wait...");
+            // Devices queued while the worker was running are looked up in a new run.
+            if (m_TemplateGetModelList.Count > 0)
+            {
+                m_ThreadeGeModel.RunWorkerAsync();
+            }
         }
         private void m_ThreadeGeModel_DoWork(object sender, DoWorkEventArgs e)
         {
@@ -239,12 +244,18 @@ namespace SetupWizard
                 // handlers fill before they start the worker.
                 DeviceConfigui.ListBusy.Busy(true, "Get Model Name ... ");
                 m_TemplateGetModel_NVRList.Clear(); 
-                for (int idx = 0; idx < m_TemplateGetModelList.Count; idx++)
+                List<CameraGroup> work;
+                lock (m_TemplateGetModelList)
+                {
+                    work = new List<CameraGroup>(m_TemplateGetModelList);
+                    m_TemplateGetModelList.Clear();
+                }
+                for (int idx = 0; idx < work.Count; idx++)
                 {
                     string mode;
                     string nvrInfo;
                     int nvrCount;
-                    CameraGroup temp = m_TemplateGetModelList[idx];
+                    CameraGroup temp = work[idx];
                     m_CGI.GetModel(temp.IP, temp.Port, temp.Account, temp.Password, out nvrInfo, out mode, out nvrCount);
                     // Source channels are reset before classification, so a device whose type
                     // changed does not keep an old channel; the model's paths then stand.
@@ -297,7 +308,7 @@ namespace SetupWizard
                     }
                     m_TemplateGetModel_NVRList.Add(temp); 
                 }
-                m_TemplateGetModelList.Clear();
+                work.Clear();
 
             }
             catch (Exception ex)
@@ -356,7 +367,10 @@ namespace SetupWizard
         private void button_deivce_scanadd_Click(object sender, RoutedEventArgs e)
         {
             List<ScanResultData> temp = new List<ScanResultData>();
-            m_TemplateGetModelList.Clear();
+            if (!m_ThreadeGeModel.IsBusy)
+            {
+                m_TemplateGetModelList.Clear();
+            }
             foreach (var i in Scanresult.ScanList)
             {
                 
@@ -372,7 +386,10 @@ namespace SetupWizard
                     data.DeviceName = Scanresult.DefaultName;
                     Camerdata.CameraList.Add(data); 
                     m_DB.SaveDevice(data); 
-                    m_TemplateGetModelList.Add(data);
+                    lock (m_TemplateGetModelList)
+                    {
+                        m_TemplateGetModelList.Add(data);
+                    }
 }
             }
             // Model lookup starts only if the worker is idle.
@@ -523,7 +540,10 @@ namespace SetupWizard
         }
         private void button_cameradata_manualadd_Click(object sender, RoutedEventArgs e)
         {
-            m_TemplateGetModelList.Clear(); 
+            if (!m_ThreadeGeModel.IsBusy)
+            {
+                m_TemplateGetModelList.Clear();
+            }
             // An address already in the list is ignored without any message.
             if (!m_CameraListManger.ContainsKey(Manualdevice.IP + ":" + Manualdevice.Port))
             {
@@ -533,7 +553,10 @@ namespace SetupWizard
                 m_CameraListManger.Add(temp.IP + ":" + temp.Port, 1);
                 Camerdata.CameraList.Add(temp);
                 m_DB.SaveDevice(temp);
-                m_TemplateGetModelList.Add(temp);
+                lock (m_TemplateGetModelList)
+                {
+                    m_TemplateGetModelList.Add(temp);
+                }
                 if (!m_ThreadeGeModel.IsBusy)
                 {
                     m_ThreadeGeModel.RunWorkerAsync();
