@@ -53,14 +53,14 @@ namespace ZoomPlayer
         private void thumb_lefttop_DragDelta(object sender, DragDeltaEventArgs e)
         {
 
-            if (e.HorizontalChange >= e.VerticalChange)
+            if (Math.Abs(e.HorizontalChange) >= Math.Abs(e.VerticalChange))
             {
                 //横向きの動きが大きい場合、横方向に展開
 
                 double posx;
                 posx = Canvas.GetLeft(grid_rect);
 
-                if (posx + e.HorizontalChange >= 0)
+                if (posx + e.HorizontalChange >= 0 && grid_rect.Width - e.HorizontalChange >= 0)
                 {
                     Canvas.SetLeft(grid_rect, posx + e.HorizontalChange);
                     grid_rect.Width = grid_rect.Width - e.HorizontalChange;
@@ -97,7 +97,7 @@ namespace ZoomPlayer
                     double posx;
                     posx = Canvas.GetLeft(grid_rect);
 
-                    if (grid_rect.Width + e.HorizontalChange + posx <= canvas_map.ActualWidth)
+                    if (grid_rect.Width + e.HorizontalChange + posx <= canvas_map.ActualWidth && grid_rect.Width + e.HorizontalChange >= 0)
                     {
                         grid_rect.Width = grid_rect.Width + e.HorizontalChange;
 
@@ -134,7 +134,7 @@ namespace ZoomPlayer
 
         private void thumb_rightbottom_DragDelta(object sender, DragDeltaEventArgs e)
         {
-            if (e.HorizontalChange >= e.VerticalChange)
+            if (Math.Abs(e.HorizontalChange) >= Math.Abs(e.VerticalChange))
             {
                 //横方向の動き
 
@@ -152,7 +152,7 @@ namespace ZoomPlayer
                 double tmpw;
                 double posy;
                 
-                tmpw = 1.0/ (canvas_map.ActualHeight / canvas_map.ActualWidth);
+                tmpw = 1.0/ (canvas_map.ActualWidth / canvas_map.ActualHeight);
                 tmpw = e.HorizontalChange * tmpw;
                 posy = Canvas.GetTop(grid_rect);
 
@@ -179,7 +179,7 @@ namespace ZoomPlayer
                 double tmpw;
                 double posx;
 
-                tmpw = 1.0/(canvas_map.ActualWidth / canvas_map.ActualHeight);
+                tmpw = 1.0/(canvas_map.ActualHeight / canvas_map.ActualWidth);
                 tmpw = e.VerticalChange * tmpw;
                 posx = Canvas.GetLeft(grid_rect);
 
