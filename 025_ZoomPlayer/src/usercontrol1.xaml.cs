@@ -476,13 +476,15 @@ namespace ZoomPlayer
         /// </summary>
         private void grid_show1_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            if (e.NewSize.Height > e.NewSize.Width)
+            if (e.NewSize.Height * 4 > e.NewSize.Width * 3)
             {
+                this.grid_show.Width = double.NaN;
                 this.grid_show.Height = (e.NewSize.Width * 3) / 4;
 
             }
             else
             {
+                this.grid_show.Height = double.NaN;
                 this.grid_show.Width = (e.NewSize.Height * 4) / 3;
  
             }
