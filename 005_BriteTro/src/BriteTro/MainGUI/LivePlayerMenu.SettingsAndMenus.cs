@@ -1063,7 +1063,7 @@ namespace BriteTro.MainGUI
 
         }
 		#endregion
-#if WINMM_PLAYSOUND // for the older [Flags] eAlertType; LivePlayerMenu.6.cs holds the DoPlaySound that is built
+#if WINMM_PLAYSOUND // for the older [Flags] eAlertType; LivePlayerMenu.AlertsAndRecorders.cs holds the DoPlaySound that is built
         /// <summary>
         /// Play the buzz.
         /// </summary>
