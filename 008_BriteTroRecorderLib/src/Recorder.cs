@@ -372,8 +372,8 @@ namespace BriteTro.Recorder.Lib
                         // This assumes at least one add-in token exists; when the Pipeline folder
                         // has none, indexing throws and the catch below logs the failure.
                         myRecorder = recorderTokens[0].Activate<IAddInRecorder>(oRecAddin, AddInSecurityLevel.FullTrust);
-                        (myRecorder as IAddInRecorder).RecorderException += new EventHandler<RecorderExceptionEventArgs>(recorder_RecorderException);                                                
-                        (myRecorder as IAddInRecorder).OnStreamingStateChanged += new EventHandler<StreamingStateChangedEventArgs>(recorder_OnStreamingStateChanged);
+                        myRecorder.RecorderException += new EventHandler<RecorderExceptionEventArgs>(recorder_RecorderException);                                                
+                        myRecorder.OnStreamingStateChanged += new EventHandler<StreamingStateChangedEventArgs>(recorder_OnStreamingStateChanged);
                         myRecorder.Init(null, false, bRecorderLogger);                        
                     }
                     catch (Exception Ex)

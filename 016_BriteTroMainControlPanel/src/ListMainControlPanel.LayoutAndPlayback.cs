@@ -580,7 +580,7 @@ namespace BriteTro.MainControlPanel
         private List<object> GetGALNETO306StreamInfo(string strIp, string strPort, string strChannel, string strUserId, string strUserPw, string strSubStreamArgs)
         {
             string strConfigInfo = GetResultFromConfigCGI(strIp, strPort, strUserId, strUserPw, "/cgi-bin/user/Stream.cgi", "get", string.Format("operate=redirect&nvr_channel={0}{1}", strChannel, strSubStreamArgs));
-            string[] arrLines = ((string)strConfigInfo).Split('\n');
+            string[] arrLines = strConfigInfo.Split('\n');
             string[] arrResInfo = null;
             List<object> lstStreamInfo = new List<object>();
             string strFramerate = "";
@@ -669,7 +669,7 @@ namespace BriteTro.MainControlPanel
         {
             List<object[]> lstMpeg4 = new List<object[]>();
             string strConfigInfo = GetResultFromConfigCGI(strIp, strPort, strUserId, strUserPw, "/cgi-bin/user/Config.cgi", "get", "category=Video.I0.Mpeg4.*");
-            string[] arrLines = ((string)strConfigInfo).Split('\n');
+            string[] arrLines = strConfigInfo.Split('\n');
             string[] arrResInfo = null;
             for (int i = 0; i < arrLines.Length; i++)
             {

@@ -81,7 +81,7 @@ namespace BriteTro.MainGUI
                 {
                     ((TimerRecorder)o).StartTimerRecorder();
                     bStatus = true;
-                }), (Object)fmTimerRec);
+                }), fmTimerRec);
 
                 // Each pass sleeps 500 ms inside ContinueProgress and repaints the dialog. The
                 // window stays drawn but handles no other input until the start call returns.
@@ -405,7 +405,7 @@ namespace BriteTro.MainGUI
                 {
                     ((BriteTro.Recorder.Lib.Recorder)o).StartManualRecorder();
                     bStatus = true;
-                }), (Object)fmRec);
+                }), fmRec);
 
                 do
                 {
@@ -669,7 +669,7 @@ namespace BriteTro.MainGUI
                 {
                     ((EventRecorder_DB)o).StartEvneRecorder();
                     bStatus = true;
-                }), (Object)fmEventRec);
+                }), fmEventRec);
 
                 do
                 {

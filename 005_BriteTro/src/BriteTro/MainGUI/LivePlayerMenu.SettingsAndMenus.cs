@@ -1102,7 +1102,7 @@ namespace BriteTro.MainGUI
                             {
                                 // This reads position log2(value), which assumes the order set up
                                 // in InitAppSetting.
-                                strSoundName = lstAlertType[(int)System.Convert.ToInt32(Math.Log((int)eSoundType, 2))].ToString();
+                                strSoundName = lstAlertType[System.Convert.ToInt32(Math.Log((int)eSoundType, 2))].ToString();
                             }
                             else
                                 strSoundName = "Alert";
