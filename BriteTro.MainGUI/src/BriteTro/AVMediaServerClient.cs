@@ -64,17 +64,25 @@ namespace BriteTro
                 // moves on to the next camera.
                 try
                 {
-                    if (proxy.State == CommunicationState.Faulted)
-                    {
-                        proxy.Abort();
-                        proxy = new MediaServerClient(new InstanceContext(this));
-                    }
+                    RebuildFaultedProxy();
                     proxy.PlayByDeviceId(row["DeviceId"].ToString());
                 }
                 catch (Exception)
                 {
                     Debug.WriteLine(string.Format("Retry Id = {0}, ip = {1}", row["DeviceId"].ToString(), row["SourceIp"].ToString()));
                 }
+            }
+        }
+
+        /// <summary>
+        /// A faulted channel fails every later call, so it is replaced before the next play call.
+        /// </summary>
+        private void RebuildFaultedProxy()
+        {
+            if (proxy.State == CommunicationState.Faulted)
+            {
+                proxy.Abort();
+                proxy = new MediaServerClient(new InstanceContext(this));
             }
         }
 
@@ -112,11 +120,7 @@ namespace BriteTro
                     Debug.WriteLine(string.Format("Try play Device -> {0}.", row["DeviceId"].ToString()));
                     // Unlike StartMediaServer, this never creates a missing proxy, so it needs the
                     // proxy to exist already.
-                    if (proxy.State == CommunicationState.Faulted)
-                    {
-                        proxy.Abort();
-                        proxy = new MediaServerClient(new InstanceContext(this));
-                    }
+                    RebuildFaultedProxy();
                     proxy.PlayByDeviceId(row["DeviceId"].ToString());
                 }
                 catch (Exception e)
