@@ -429,10 +429,18 @@ namespace BriteTro.Recorder.Lib
                         }
                     }
 
-                    String strLogTableName = drDeviceInfo["alarm_type"].ToString() == "5" ? "card_reader_trigger" : "av_status_log";
-                    String strUpdateSql = String.Format("UPDATE {2} SET status_icon_path = '{0}' WHERE rowid='{1}'", strImageName.Replace("\\", "\\\\"), iLogRowId.ToString(), strLogTableName);
+                    String strUpdateSql = String.Format("UPDATE {2} SET status_icon_path = '{0}' WHERE rowid='{1}'", strImageName.Replace("\\", "\\\\"), iLogRowId.ToString(), StatusLogTable(drDeviceInfo));
                     da.UpdateInfoData(strUpdateSql);
                 }), new object[] { drImageDeviceInfo, iLogId, strRecPath });
+        }
+
+        /// <summary>
+        /// Card reader devices (alarm type 5) log to card_reader_trigger, every other device to
+        /// av_status_log.
+        /// </summary>
+        private static string StatusLogTable(DataRow drDeviceInfo)
+        {
+            return drDeviceInfo["alarm_type"].ToString() == "5" ? "card_reader_trigger" : "av_status_log";
         }
 
         private void SaveDataToDB(DataRow drDeviceInfo, String strImagePath, String strStatusName, String strDBImageUrl, int iIsEvent, 
@@ -471,8 +479,7 @@ namespace BriteTro.Recorder.Lib
 
             }
 
-            string strTableName = "av_status_log";
-            if (drDeviceInfo["alarm_type"].ToString() == "5") strTableName = "card_reader_trigger";
+            string strTableName = StatusLogTable(drDeviceInfo);
 
             if (iIsEvent == 1)
             {
