@@ -79,6 +79,9 @@ namespace BriteTro.Recorder.Lib
 
         string strPreKey = "";
 
+        //Trigger rows are polled from the time the recorder started
+        private DateTime dtPollFrom_;
+
         #region"Constructor"
         public EventRecorder_DB()
         {
@@ -145,10 +148,9 @@ namespace BriteTro.Recorder.Lib
             lock (syncRoot)
             {
                 string strSQL = "SELECT * FROM trigger_data WHERE trigger_time BETWEEN '{0}' AND '{1}'";
-                // Polls a one-second window ending now, so a trigger row is only seen if its
-                // trigger_time falls inside a tick's window; rows written late or missed by a
-                // delayed tick are not picked up by a later poll.
-                strSQL = string.Format(strSQL, DateTime.Now.AddSeconds(-1).ToString("yyyy-MM-dd HH:mm:ss"), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+                // Polls every row timed from the recorder's start up to now; a handled row is
+                // deleted, so a row written late or left by a delayed tick is still picked up.
+                strSQL = string.Format(strSQL, dtPollFrom_.ToString("yyyy-MM-dd HH:mm:ss"), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
                 DataTable dtTriggerData = da.GetInfoData(strSQL).Tables[0];
 
                 for (int i = 0; i < dtTriggerData.Rows.Count; i++)
@@ -159,7 +161,7 @@ namespace BriteTro.Recorder.Lib
                     bool bIsTrigger = false;
                     // The rowid is used as the in-flight key: a row already in
                     // lstCurrentDeviceStatus is skipped until its worker thread removes it, so
-                    // overlapping one-second windows that return the same row start it only once.
+                    // polls that return the same row while it is handled start it only once.
                     string strKey = drTriggerData["rowid"].ToString();
                     if (!lstCurrentDeviceStatus.Contains(strKey))
                         bIsTrigger = true;
@@ -463,8 +465,9 @@ namespace BriteTro.Recorder.Lib
                     iRecorderIndex++;
                 }
 
-                // Runs even for a skipped or failed trigger, so a later poll can start the same
-                // rowid again while it still falls in the window.
+                // Runs even for a skipped or failed trigger: the row is deleted before its key is
+                // released, so no later poll starts the same rowid again.
+                DeleteDataFromDB(strKey);
                 lstCurrentDeviceStatus.Remove(strKey);
             }
         }
@@ -1008,6 +1011,7 @@ namespace BriteTro.Recorder.Lib
             PrepareEventRecorder();
             Debug.WriteLine(string.Format("End Prepare Event Recorder"));
             bIsEventRecorder_ = true;
+            dtPollFrom_ = DateTime.Now;
             tGetTrigger.Start();
         }
 

@@ -112,10 +112,10 @@ namespace Tests.RecorderLib
             return Sql("SELECT rowid FROM av_recording_log WHERE device_id=@p0", id).Rows.Count;
         }
 
-        void InsertTrigger(string id, int isEvent, string name, string from, string content)
+        void InsertTrigger(string id, int isEvent, string name, string from, string content, int secondsLate = 0)
         {
             Sql("INSERT INTO trigger_data (device_id, rule_id, trigger_time, trigger_name, trigger_action, is_event, is_motion, trigger_from, source_content) " +
-                "VALUES (@p0, ' ', @p1, @p2, 'Card Reader', @p3, 0, @p4, @p5)", id, DateTime.Now, name, isEvent, from, content);
+                "VALUES (@p0, ' ', @p1, @p2, 'Card Reader', @p3, 0, @p4, @p5)", id, DateTime.Now.AddSeconds(-secondsLate), name, isEvent, from, content);
         }
 
         [Fact]
@@ -254,6 +254,25 @@ namespace Tests.RecorderLib
                 }
                 finally { ev.StopEventRecorder(true); }
             }
+        }
+
+        [Fact]
+        public void EventRecorderDb_HandlesEachTriggerRowOnce_AlsoOneWrittenLate()
+        {
+            string card = "<cardData><data user_id=\"U01\" user_name=\"Alice\" card_id=\"C1\" user_icon_path=\"\" avm_rec_id=\"42\"  /></cardData>";
+            var ev = new EventRecorder_DB();
+            ev.StartEvneRecorder();
+            try
+            {
+                Thread.Sleep(3000);
+                InsertTrigger(A, 1, "AVX960", "MELBETRA", card, 2);   // written 2 s after its trigger time
+                InsertTrigger(A, 1, "AVX960", "MELBETRA", card);
+                InsertTrigger(A, 1, "AVX960", "MELBETRA", card);      // two rows in one second
+                WaitFor(() => Sql("SELECT * FROM av_status_log WHERE device_id=@p0", A).Rows.Count >= 3);
+                Thread.Sleep(3000);
+                Assert.Equal(3, Sql("SELECT * FROM av_status_log WHERE device_id=@p0", A).Rows.Count);
+            }
+            finally { ev.StopEventRecorder(true); }
         }
 
         [Fact]
