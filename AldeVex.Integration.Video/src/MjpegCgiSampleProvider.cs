@@ -44,6 +44,7 @@ namespace AldeVex.Integration.Video
 
         private Bitmap mLastGoodFrame;
         private Bitmap mStaticFrame;
+        private AsyncVideoSource asyncSource;
 
         public MjpegCgiSampleProvider()
 		{
@@ -142,7 +143,7 @@ namespace AldeVex.Integration.Video
                 stream.Login = userid;
                 stream.Password = password;
 
-                AsyncVideoSource asyncSource = new AsyncVideoSource(stream);
+                asyncSource = new AsyncVideoSource(stream);
                 
                 // Frames arriving while a handler is busy are dropped rather than queued.
                 asyncSource.SkipFramesIfBusy = true;
@@ -197,6 +198,7 @@ namespace AldeVex.Integration.Video
                 if (sample == null)
                 {
                     log.Info("Sample consumer is requesting a shutdown");
+                    asyncSource.Stop();
                 }
                 else
                 {

@@ -30,6 +30,23 @@ namespace Tests.IntegrationVideo
             }
         }
 
+        [Fact]
+        public void ShutdownRequestStopsTheCameraStream()
+        {
+            using (var camera = new CameraServer("admin", "secret"))
+            {
+                camera.Start();
+                var provider = new MjpegCgiSampleProvider();
+                provider.Load("cgijpeg://127.0.0.1:" + camera.Port + "/cgi-bin/user/Stream.cgi?deviceusername=admin&devicepassword=secret&req_res=160x120", null);
+                FillUntilPicture(provider, 160, 120);
+
+                provider.FillSampleCB(null);
+                provider.GetFrame();           // a frame that came before the request
+                Thread.Sleep(1000);
+                Assert.Null(provider.GetFrame());
+            }
+        }
+
         [Theory]
         [InlineData("", true)]
         [InlineData("?req_res=320x240", false)]
