@@ -91,7 +91,7 @@ namespace MelbeTra.NVR.AddIn {
             this.log = null;
             this.defaultConfigFile = null;
             // The first port tried when no usable user port is given; it keeps counting up for the
-            // life of the instance.
+            // life of the instance, starting again here after 65535.
             this.nextPortNumber = 60000;
             this.hostIP = null;
             this.loggerFlag = true;
@@ -416,9 +416,10 @@ namespace MelbeTra.NVR.AddIn {
                     // When the requested port is zero or already has a TCP listener, ports are
                     // probed upward from nextPortNumber, at most 512 tries. Example: starting at
                     // 60000 with 60000 and 60001 taken, the stream gets 60002 and nextPortNumber
-                    // becomes 60003.
+                    // becomes 60003. Past 65535 the probing starts again at 60000.
                     if (item.port == 0) {
                         do {
+                            if (this.nextPortNumber > 65535) this.nextPortNumber = 60000;
                             if (CheckTcpPortAvailable(this.nextPortNumber)) {
                                 item.port = this.nextPortNumber;
                                 item.url = string.Format("{0}://{1}:{2}", sType.ToString(), this.hostIP, item.port);
