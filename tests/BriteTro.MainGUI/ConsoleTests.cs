@@ -52,7 +52,7 @@ namespace Tests.MainGUI
             da.UpdateInfoData("DELETE FROM avmediaserver WHERE DeviceId = '9501'");
             da.UpdateInfoData("DELETE FROM privilege_device WHERE device_id = 9501");
             da.UpdateInfoData("DELETE FROM privilege_device_additional WHERE device_id = 9501");
-            da.UpdateInfoData("DELETE FROM system_log WHERE log_content IN ('patched', 'System First Time Database Backup')");
+            da.UpdateInfoData("DELETE FROM system_log WHERE log_content IN ('patched', 'System First Time Database Backup') OR log_content LIKE 'System Database Patch Failed%'");
         }
 
         static T Field<T>(object o, string name) { return (T)o.GetType().GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o); }
@@ -143,6 +143,19 @@ namespace Tests.MainGUI
             Assert.False(File.Exists(Path.Combine(run, "patch.sql")));
             Assert.Contains("'patched'", File.ReadAllText(Path.Combine(run, "tr", "backup_" + DateTime.Now.ToString("yyyy-MM-dd") + ".hrd")));
             Assert.Equal(1L, da.GetInfoData("SELECT COUNT(*) FROM avm600system_backup.system_log WHERE log_content = 'System First Time Database Backup'").Tables[0].Rows[0][0]);
+        }
+
+        [Fact]
+        public void APatchThatFailsIsLoggedAndNotBackedUp()
+        {
+            da.UpdateInfoData("DROP DATABASE IF EXISTS avm600system_backup");
+            Directory.CreateDirectory(Path.Combine(run, "tr"));
+            File.WriteAllText(Path.Combine(run, "patch.sql"), "INSERT INTO system_log (log_content) VALUES ('patched')\nINSERT INTO no_such_table VALUES (1)\n");
+            Assert.True(MonoShowsConsole(Path.Combine(run, "BriteTro_Main.exe")));
+            Assert.Equal(1, da.GetInfoData("SELECT * FROM system_log WHERE log_content LIKE 'System Database Patch Failed%'").Tables[0].Rows.Count);
+            Assert.Equal(0, da.GetInfoData("SELECT * FROM system_log WHERE log_content = 'System First Time Database Backup'").Tables[0].Rows.Count);
+            Assert.Equal(0L, da.GetInfoData("SELECT COUNT(*) FROM information_schema.tables WHERE table_schema = 'avm600system_backup'").Tables[0].Rows[0][0]);
+            Assert.True(File.Exists(Path.Combine(run, "patch.sql")));
         }
 
         [Fact]

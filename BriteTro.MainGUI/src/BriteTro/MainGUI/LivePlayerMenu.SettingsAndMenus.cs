@@ -275,20 +275,19 @@ namespace BriteTro.MainGUI
                     //After Patch Process, rename backup file and delete patch.sql 
                     File.Copy(strPatchFile, strNewDBName, true);
                     File.Delete(strPatchFile);
+
+                    // This log entry and BackupDB run only once the whole patch has run, so a failed
+                    // patch does not replace the last backup with a half-patched database.
+                    DoSystemLog("System First Time Database Backup");
+                    //Do DB Backup in first time.
+                    da.BackupDB();
                 }
                 catch (Exception ex)
                 {
-
+                    DoSystemLog(string.Format("System Database Patch Failed: {0}", ex.Message));
                     Debug.WriteLine(ex.Message);
                     Debug.WriteLine(ex.Source);
                 }
-
-
-                // This log entry and BackupDB run whenever patch.sql existed, even if patching
-                // failed.
-                DoSystemLog("System First Time Database Backup");
-                //Do DB Backup in first time.
-                da.BackupDB();
 
             }
             
