@@ -1163,7 +1163,8 @@ namespace BriteTro.MainGUI
                                 Debug.WriteLine("playing complete!");
                                 // Each exit starts the next clip while the count stays within
                                 // iRequire. This chain plays at most two follow-up clips, using
-                                // lstSoundText, arrSoundText at 2^(n+1) and lstAlertType at n.
+                                // lstSoundText, arrSoundText at 2^(n+1) and the sound mapped to
+                                // lstAlertType at n.
                                 if (iTernaryCountCheck + 1 <= iRequire)
                                 {
                                     Process pSoundForExternal = new Process();
@@ -1171,7 +1172,7 @@ namespace BriteTro.MainGUI
                                     pSoundForExternal.StartInfo.CreateNoWindow = true;
                                     pSoundForExternal.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
 
-                                    pSoundForExternal.StartInfo.Arguments = string.Format("{0}{1} \"{2}\"", lstSoundText[iTernaryCountCheck], arrSoundText[((int)(System.Math.Pow(2, iTernaryCountCheck + 1)))], lstAlertType[iTernaryCountCheck]);
+                                    pSoundForExternal.StartInfo.Arguments = string.Format("{0}{1} \"{2}\"", lstSoundText[iTernaryCountCheck], arrSoundText[((int)(System.Math.Pow(2, iTernaryCountCheck + 1)))], htSoundMapp[lstAlertType[iTernaryCountCheck].ToString()]);
                                     pSoundForExternal.Start();
                                     iTernaryCountCheck++;
                                     pSoundForExternal.Exited += new EventHandler((sender1, e1) =>
@@ -1184,7 +1185,7 @@ namespace BriteTro.MainGUI
                                             pSoundForInternal_A.StartInfo.CreateNoWindow = true;
                                             pSoundForInternal_A.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
 
-                                            pSoundForInternal_A.StartInfo.Arguments = string.Format("{0}{1} \"{2}\"", lstSoundText[iTernaryCountCheck], arrSoundText[((int)(System.Math.Pow(2, iTernaryCountCheck + 1)))], lstAlertType[iTernaryCountCheck]);
+                                            pSoundForInternal_A.StartInfo.Arguments = string.Format("{0}{1} \"{2}\"", lstSoundText[iTernaryCountCheck], arrSoundText[((int)(System.Math.Pow(2, iTernaryCountCheck + 1)))], htSoundMapp[lstAlertType[iTernaryCountCheck].ToString()]);
                                             pSoundForInternal_A.Start();
                                             pSoundForInternal_A.Exited += new EventHandler((sender3, e3) =>
                                             {
