@@ -21,8 +21,8 @@ namespace DORSAZA.HostAddInViews
         Error = 9,
         // Names that other versions of this view use. Each takes the value of the state it means, so what 003 stores is
         // one of the ten above (a lost or idle connection shows as offline; 3 Record, 5 NULL and 0 Prepare as 005 reads
-        // them). Streaming and Stopping keep values of their own: 003 clears the scaled URL on Streaming, which Playing
-        // must not do, and leaves a Stopping stream alone when asked to play, which a Stopped one must not be.
+        // them). Streaming and Stopping keep values of their own: no stream reports them, and 003 leaves a Stopping stream
+        // alone when asked to play, which a Stopped one must not be.
         StateNothingSpecial = NothingSpecial,
         StateOpening = Opening,
         StateStopped = Stopped,

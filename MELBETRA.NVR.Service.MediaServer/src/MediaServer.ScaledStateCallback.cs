@@ -113,12 +113,11 @@ namespace MELBETRA.NVR.Service
                             {
                                 _log.InfoFormat("#7Media Server Received {0} State=>{1}, mrl {2}, sysId={3}, dbState={4} before update", args.ChangedState.ItemId, args.ChangedState.State, args.ChangedState.Mrl, sysId, (StreamingServerStates)avm.StreamingState);
 
-                                // These four states clear the stored scaled URL; any other state
+                                // These three states clear the stored scaled URL; any other state
                                 // keeps the URL it already has.
                                 if (args.ChangedState.State == StreamingServerStates.Teardown ||
                                     args.ChangedState.State == StreamingServerStates.Error ||
-                                    args.ChangedState.State == StreamingServerStates.Stopped ||
-                                    args.ChangedState.State == StreamingServerStates.Streaming)
+                                    args.ChangedState.State == StreamingServerStates.Stopped)
                                 {
                                     avm.ScaledStreamingURL = null;
                                 }
