@@ -61,9 +61,15 @@ namespace MELBETRA.NVR.Service
             try
             {
                  
+                if (!string.IsNullOrEmpty(ConfigurationManager.AppSettings["Capacity"]))
+                {
+                    // An unparsable value gives 24, while a missing setting keeps the field's 16.
+                    // This is read before the pool below is built with it.
+                    if (!int.TryParse(ConfigurationManager.AppSettings["Capacity"], out addInsCapacity))
+                        addInsCapacity = 24;
+                }
                 // The pool is static, so it is built once per process with the capacity at that
-                // moment. The three work item groups are only assigned on the instance that
-                // creates the pool.
+                // moment. Each instance assigns its own three work item groups on it.
                 if (stp == null)
                 {
                     stp = new SmartThreadPool(new STPStartInfo()
@@ -71,15 +77,15 @@ namespace MELBETRA.NVR.Service
                         MaxWorkerThreads = addInsCapacity,
                         StartSuspended = false
                     });
-                    var wii = new WIGStartInfo() { StartSuspended = false };
-                    // A concurrency of 1 makes refresh jobs run one at a time, in the order they
-                    // were queued. The state-change group below works the same way.
-                    refreshJobWorkItemGroup = stp.CreateWorkItemsGroup(1, wii);
-                    stateChangeWorkItemGroup = stp.CreateWorkItemsGroup(1, wii);
-                    // Up to 12 stop requests can run in parallel, within the pool's overall worker
-                    // limit.
-                    stopThreadWorkItemGroup = stp.CreateWorkItemsGroup(12, wii);
                 }
+                var wii = new WIGStartInfo() { StartSuspended = false };
+                // A concurrency of 1 makes refresh jobs run one at a time, in the order they
+                // were queued. The state-change group below works the same way.
+                refreshJobWorkItemGroup = stp.CreateWorkItemsGroup(1, wii);
+                stateChangeWorkItemGroup = stp.CreateWorkItemsGroup(1, wii);
+                // Up to 12 stop requests can run in parallel, within the pool's overall worker
+                // limit.
+                stopThreadWorkItemGroup = stp.CreateWorkItemsGroup(12, wii);
                 stp.Start();
                 if (getEnabledVideoDevices == null)
                 {
@@ -266,13 +272,6 @@ namespace MELBETRA.NVR.Service
                 if (!string.IsNullOrEmpty(ConfigurationManager.ConnectionStrings["avm600systemEntities"].ConnectionString))
                 {
                     DBConnStr = ConfigurationManager.ConnectionStrings["avm600systemEntities"].ConnectionString;
-                }
-                if (!string.IsNullOrEmpty(ConfigurationManager.AppSettings["Capacity"]))
-                {
-                    // An unparsable value gives 24, while a missing setting keeps the field's 16.
-                    // This is read after the pool above has been built with the earlier value.
-                    if (!int.TryParse(ConfigurationManager.AppSettings["Capacity"], out addInsCapacity))
-                        addInsCapacity = 24;
                 }
                 if (!string.IsNullOrEmpty(ConfigurationManager.AppSettings["VerboseLog"]))
                 {
