@@ -229,7 +229,8 @@ namespace AVM600UserControl
             AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(CurrentDomain_UnhandledException);
             try
             {
-                TcpChannel serverChannel = new TcpChannel(7777);
+                // Bound to this machine only, where the web pages that call it run (HttpRoot 127.0.0.1).
+                TcpChannel serverChannel = new TcpChannel(new System.Collections.Hashtable { { "port", 7777 }, { "bindTo", "127.0.0.1" } }, null, null);
                 ChannelServices.RegisterChannel(serverChannel, false);
                 RemotingConfiguration.RegisterWellKnownServiceType(
                     typeof(RS232CommandForWeb),

@@ -7,7 +7,7 @@ namespace AVM600.CommandForWeb
     public delegate bool DelegateWebWriteRFIDTagOrUpdateRFIDTagParas(AvRFIDTag RFIDTag);
 
     /// <summary>
-    /// The Remoting object the web calls ("RemotingTest" on TCP 7777). Each call is handed to the
+    /// The Remoting object the web calls ("RemotingTest" on TCP 127.0.0.1:7777). Each call is handed to the
     /// controller through a static event; false when nothing listens.
     /// </summary>
     public class RS232CommandForWeb : MarshalByRefObject
