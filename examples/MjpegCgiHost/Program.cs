@@ -1,6 +1,7 @@
 // Does the part of the DirectShow host that loads 017's MjpegCgiSampleProvider (the native sample
 // injector filter is not here): Load(url), GetCurFile, then FillSampleCB 20 times at 15 fps into a
-// sample buffer, from the camera stand-in's MJPEG stream (or from the cgijpeg:// URL given).
+// sample buffer, from the camera stand-in's MJPEG stream (or from the cgijpeg:// URL given), then the
+// stop request (a null sample).
 // Run: mono out/MjpegCgiHost.exe [url]   Exits 0 when camera pictures reached the samples.
 using System;
 using System.Runtime.InteropServices;
@@ -41,6 +42,7 @@ internal static class Program
             Console.WriteLine("sample {0,2}: time {1}-{2}, {3} bytes, {4}", i, sample.Start, sample.End, sample.Length, black ? "black" : "picture");
         }
         Console.WriteLine("{0} of 20 samples carried camera pictures", pictures);
+        provider.FillSampleCB(null); // the graph stops: the source ends its camera stream
         if (camera != null) camera.Dispose();
         return pictures > 0 ? 0 : 1;
     }
