@@ -84,13 +84,11 @@ namespace Tests.AddIn
             var server = Activate<IAddInStreamingServer>();
             string temp = TempFolder();
             server.Init(null, "127.0.0.1", false, temp);
-            int last = 0;
             for (int i = 0; i <= 65536 - 60000; i++)
             {
                 string url = server.GetHttpStreamingUrl("s" + i, "http://127.0.0.1:1/none", 1.0f, 0, false);
                 server.StopById("s" + i);
-                last = new Uri(url).Port;
-                Assert.InRange(last, 60000, 65535);
+                Assert.InRange(new Uri(url).Port, 60000, 65535);
             }
             Directory.Delete(temp, true);
         }
